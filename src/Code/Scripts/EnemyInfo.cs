@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class EnemyInfo : MonoBehaviour {
+
+
+	void LateUpdate(){
+	
+		transform.LookAt(Camera.main.transform);
+	
+	}
+	
+}
