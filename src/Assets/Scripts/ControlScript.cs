@@ -107,6 +107,7 @@ public class ControlScript : MonoBehaviour {
 	public static bool respawning = false;
 	public static string moreGamesLink = "http://www.examplegames.example/tag/unity";
 	public string adURL = "default";
+	public string gameThriveAppId = string.Empty, googleProjectNumber = string.Empty;
 	
 	public static bool screenshotOption = false;
 	public static float screenshotTimer = 0f;
@@ -230,6 +231,7 @@ public class ControlScript : MonoBehaviour {
 		
 		// Set this instance to the static instance;
 		Instance = this;
+		GameThrive.Init(gameThriveAppId, googleProjectNumber, HandleNotification);
 	
 		premiumVersion = premiumVersionToggle;
 		currentVehicle = currentVehicleStatic;
@@ -2629,6 +2631,7 @@ public class ControlScript : MonoBehaviour {
 						spawnPointSet = this.BlockMapSpawn;
 					}
 					
+					spawnPoint = spawnPointSet;
 					newVehicle = Instantiate(vehicle, spawnPointSet, Quaternion.LookRotation(spawnRotation, Vector3.up)) as GameObject;
 				
 					if (currentVehicle == 0)

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using LitJson;
-using MoreGamersSDK;
 
 public class RandomMatchmaker : Photon.MonoBehaviour {
 	private PhotonView ScenePhotonView;

@@ -1,0 +1,188 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using ExitGames.Client.Photon;
+
+// The host plays Unity's part: it builds the levels (Levels), runs the frame loop and carries out the commands.
+public class GameHost
+{
+	public const float FrameTime = 1f / 60f;
+	readonly string prefsPath;
+
+	public GameHost(string prefsPath)
+	{
+		this.prefsPath = prefsPath;
+	}
+
+	public bool Quit { get { return Engine.quitRequested; } }
+
+	public void Start()
+	{
+		Engine.Reset();
+		PhotonServer.Reset();
+		// Level 1 takes as long to load as on the phone, so the preloader's texts are seen.
+		Engine.asyncLoadTime = 5.5f;
+		PlayerPrefs.path = prefsPath;
+		PlayerPrefs.Load();
+		// Unity keeps the quality level the game last set; ControlScript.Start compares it with the saved one.
+		QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("GraphicsLevel", 2), false);
+		Levels.Register();
+		Engine.LoadLevel(0);
+	}
+
+	public void Stop()
+	{
+		PlayerPrefs.Save();
+	}
+
+	public void Wait(float seconds)
+	{
+		for (int i = Mathf.RoundToInt(seconds / FrameTime); i > 0; i--)
+		{
+			Engine.Frame(FrameTime);
+		}
+	}
+
+	public string Run(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#"))
+		{
+			return string.Empty;
+		}
+		string[] words = line.Split(' ');
+		string rest = line.Substring(words[0].Length).Trim();
+		switch (words[0])
+		{
+			case "show": return Show();
+			case "prefs": return string.Join("", PlayerPrefs.Lines().Select(l => l + "\n"));
+			case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return string.Empty;
+			case "send":
+				GameObject target = Find(words[1]);
+				string argument = words.Length > 3 ? string.Join(" ", words.Skip(3)) : null;
+				if (argument == null) target.SendMessage(words[2]); else target.SendMessage(words[2], argument);
+				break;
+			case "key": Input.Press(rest); break;
+			case "axis": Input.SetAxis(string.Join(" ", words.Skip(1).Take(words.Length - 2)), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture)); break;
+			case "room": PhotonServer.OpenRoom(string.Join(" ", words.Skip(1).Take(words.Length - 2)), int.Parse(words[words.Length - 1])); break;
+			case "join": Join(words); break;
+			case "leave": PhotonServer.Leave(rest); break;
+			case "rpc": PhotonServer.Rpc(words[1], words[2], words.Skip(3).Cast<object>().ToArray()); break;
+			case "hold": PhotonServer.Hold(words[1] == "on"); break;
+			case "touch": Engine.Trigger(CarFront(), Find(rest).GetComponent<Collider>(), true); break;
+			case "untouch": Engine.Trigger(CarFront(), Find(rest).GetComponent<Collider>(), false); break;
+			case "crash": Crash(Find(rest)); break;
+			case "notify": GameThrive.Notify(rest); break;
+			default: return "unknown command: " + words[0] + "\n";
+		}
+		Engine.Frame(FrameTime);
+		return string.Empty;
+	}
+
+	// An object by path: its first part names a root object of the scene (active or not), the rest is found below it.
+	public static GameObject Find(string path)
+	{
+		string[] parts = path.Split(new[] { '/' }, 2);
+		GameObject root = Engine.Roots().Where(r => r.name == parts[0]).OrderBy(r => r.activeSelf ? 0 : 1).FirstOrDefault();
+		if (root == null)
+		{
+			throw new ArgumentException("no object " + path);
+		}
+		Transform found = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+		if (found == null)
+		{
+			throw new ArgumentException("no object " + path);
+		}
+		return found.gameObject;
+	}
+
+	// The player's car: the camera's target, in single player and online alike.
+	public static GameObject Car()
+	{
+		if (ControlScript.camScript == null || ControlScript.camScript.target == null)
+		{
+			throw new InvalidOperationException("no car");
+		}
+		return ControlScript.camScript.target.gameObject;
+	}
+
+	public static Collider CarFront()
+	{
+		return Car().GetComponentsInChildren<Collider>(true).First(c => c.name == "frontcol");
+	}
+
+	static void Crash(GameObject other)
+	{
+		GameObject car = Car();
+		Vector3 otherVelocity = other.rigidbody ? other.rigidbody.velocity : Vector3.zero;
+		Engine.Collide(car.collider, other.GetComponent<Collider>(), car.rigidbody.velocity - otherVelocity);
+	}
+
+	static void Join(string[] words)
+	{
+		string prefab = words.Length > 2 && !words[2].Contains("=") ? words[2] : null;
+		Hashtable props = new Hashtable();
+		foreach (string pair in words.Skip(prefab == null ? 2 : 3))
+		{
+			string[] kv = pair.Split(new[] { '=' }, 2);
+			props[kv[0]] = kv[1];
+		}
+		PhotonServer.Join(words[1], prefab, props);
+	}
+
+	// Every shown object under NGUI with its text, then the HUD's texts while it shows.
+	public static string Show()
+	{
+		StringBuilder text = new StringBuilder();
+		GameObject ngui = GameObject.FindGameObjectWithTag("NGUI");
+		if (ngui)
+		{
+			ShowTree(ngui.transform, string.Empty, text);
+		}
+		GameObject hud = GameObject.Find("HUD");
+		if (hud)
+		{
+			foreach (TextMesh mesh in hud.GetComponentsInChildren<TextMesh>())
+			{
+				text.Append("HUD/" + mesh.name + ": " + Escape(mesh.text) + "\n");
+			}
+		}
+		return text.ToString();
+	}
+
+	static void ShowTree(Transform parent, string path, StringBuilder text)
+	{
+		foreach (Transform child in parent)
+		{
+			if (!child.gameObject.activeSelf)
+			{
+				continue;
+			}
+			string line = path + child.name;
+			UILabel label = child.GetComponent<UILabel>();
+			UIInput input = child.GetComponent<UIInput>();
+			UIButton button = child.GetComponent<UIButton>();
+			if (label && label.enabled && !input)
+			{
+				line += ": " + Escape(label.text);
+			}
+			if (input)
+			{
+				line += ": [" + Escape(input.value == string.Empty ? input.defaultText : input.value) + "]";
+			}
+			if (button && !button.isEnabled)
+			{
+				line += " (disabled)";
+			}
+			text.Append(line + "\n");
+			ShowTree(child, path + child.name + "/", text);
+		}
+	}
+
+	static string Escape(string s)
+	{
+		return (s ?? string.Empty).Replace("\n", "\\n");
+	}
+}

@@ -1,0 +1,27 @@
+// Stand-in for the GameThrive push-notification SDK (not available here): keeps the tags sent and the handler
+// given to Init; Notify (the host's `notify` command and tests) delivers a notification to that handler.
+using System.Collections.Generic;
+
+public static class GameThrive {
+	public delegate void NotificationReceived(string message, Dictionary<string, object> additionalData, bool isActive);
+
+	public static string appId, googleProjectNumber;
+	public static NotificationReceived handler;
+	static Dictionary<string, string> tags;
+	public static Dictionary<string, string> Tags { get { return tags ?? (tags = new Dictionary<string, string>()); } }
+
+	public static void Init(string appId, string googleProjectNumber, NotificationReceived handler) {
+		GameThrive.appId = appId;
+		GameThrive.googleProjectNumber = googleProjectNumber;
+		GameThrive.handler = handler;
+	}
+
+	public static void SendTag(string key, string value) { Tags[key] = value; }
+
+	// Returns false when no handler is registered (the notification is dropped).
+	public static bool Notify(string message) {
+		if (handler == null) return false;
+		handler(message, new Dictionary<string, object>(), true);
+		return true;
+	}
+}
