@@ -162,9 +162,14 @@ public class GameHost
 			}
 			string line = path + child.name;
 			UILabel label = child.GetComponent<UILabel>();
+			if (label && !label.enabled)
+			{
+				ShowTree(child, path + child.name + "/", text);
+				continue;
+			}
 			UIInput input = child.GetComponent<UIInput>();
 			UIButton button = child.GetComponent<UIButton>();
-			if (label && label.enabled && !input)
+			if (label && !input)
 			{
 				line += ": " + Escape(label.text);
 			}

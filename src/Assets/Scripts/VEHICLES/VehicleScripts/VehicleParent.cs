@@ -64,7 +64,7 @@ public class VehicleParent : MonoBehaviour {
 	}
 
 	static float Axis(string n){ return string.IsNullOrEmpty(n) ? 0f : Input.GetAxis(n); }
-	static bool Button(string n){ return !string.IsNullOrEmpty(n) && Input.GetButton(n); }
+	static bool Button(string n){ return !string.IsNullOrEmpty(n) && (Input.GetButton(n) || Input.GetAxis(n) > 0); }
 	static bool ButtonDown(string n){ return !string.IsNullOrEmpty(n) && Input.GetButtonDown(n); }
 
 	void Update(){
@@ -168,10 +168,14 @@ public class VehicleParent : MonoBehaviour {
 			survivalTime += dt;
 		}
 
+		bool drive = oneGrounded && upright && !inWater;
+		if(drive){
+			transform.rotation = transform.rotation * Quaternion.Euler(0, steer * steerRate * Mathf.Clamp(Vector3.Dot(v, transform.forward) / 5f, -1f, 1f) * dt, 0);
+		}
 		forwardSpeed = Vector3.Dot(v, transform.forward);
 		sideSpeed = Vector3.Dot(v, transform.right);
 		upSpeed = Vector3.Dot(v, transform.up);
-		if(oneGrounded && upright && !inWater){
+		if(drive){
 			float f = forwardSpeed;
 			float top = topSpeed * (1f - 0.3f * popped / Mathf.Max(1, wheels.Length)) + (boosting ? 15f * boostPower : 0);
 			int dir = autoShift ? 1 : (gear == 0 ? 0 : (gear < 0 ? -1 : 1));
@@ -190,7 +194,6 @@ public class VehicleParent : MonoBehaviour {
 				f = Mathf.MoveTowards(f, 0, (ebrake ? brakeForce * 0.5f : 2f) * dt);
 			}
 			float s = sideSpeed * (1f - Mathf.Min(1f, (ebrake ? 1f : grip) * (1f - 0.5f * popped / Mathf.Max(1, wheels.Length)) * dt));
-			transform.rotation = transform.rotation * Quaternion.Euler(0, steer * steerRate * Mathf.Clamp(f / 5f, -1f, 1f) * dt, 0);
 			v = transform.forward * f + transform.right * s + transform.up * upSpeed;
 			forwardSpeed = f;
 			sideSpeed = s;
@@ -295,6 +298,9 @@ public class VehicleParent : MonoBehaviour {
 	}
 
 	void OnCollisionEnter(Collision col){
+		if(gameObject.tag == "EnemyCar"){
+			return;
+		}
 		Transform t = col.collider.transform;
 		while(t && t.gameObject.tag != "EnemyCar"){
 			t = t.parent;
