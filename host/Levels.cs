@@ -222,7 +222,8 @@ public static class Levels
 	// The interface of level 1, from ui.txt: "path | components | - (starts hidden) | starting text".
 	static GameObject Interface()
 	{
-		GameObject ngui = Obj("NGUI", null);
+		// The interface lives far above the world, as in its own layer, so the cars' rays never meet its buttons.
+		GameObject ngui = Obj("NGUI", null, new Vector3(0, 10000f, 0));
 		ngui.tag = "NGUI";
 		using (Stream s = Assembly.GetExecutingAssembly().GetManifestResourceStream("ui.txt"))
 		using (StreamReader reader = new StreamReader(s))

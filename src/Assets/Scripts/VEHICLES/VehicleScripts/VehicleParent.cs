@@ -346,30 +346,17 @@ public class VehicleParent : MonoBehaviour {
 	}
 
 	public static bool Ray(Transform root, Vector3 o, Vector3 d, float len, out RaycastHit hit){
-		float gone = 0;
-		for(int i = 0; i < 4; i++){
-			if(!Physics.Raycast(o, d, out hit, len)){
-				return false;
-			}
-			if(!hit.collider.transform.IsChildOf(root)){
-				hit.distance += gone;
-				return true;
-			}
-			Bounds b = hit.collider.bounds;
-			float t = Mathf.Min(Exit(o.x, d.x, b.min.x, b.max.x), Mathf.Min(Exit(o.y, d.y, b.min.y, b.max.y), Exit(o.z, d.z, b.min.z, b.max.z))) + 0.01f;
-			o += d * t;
-			len -= t;
-			gone += t;
-			if(len <= 0){
-				break;
-			}
+		Collider[] own = root.GetComponentsInChildren<Collider>();
+		bool[] was = new bool[own.Length];
+		for(int i = 0; i < own.Length; i++){
+			was[i] = own[i].enabled;
+			own[i].enabled = false;
 		}
-		hit = new RaycastHit();
-		return false;
-	}
-
-	static float Exit(float o, float d, float min, float max){
-		return d > 0.00001f ? (max - o) / d : (d < -0.00001f ? (min - o) / d : 1e9f);
+		bool got = Physics.Raycast(o, d, out hit, len);
+		for(int i = 0; i < own.Length; i++){
+			own[i].enabled = was[i];
+		}
+		return got;
 	}
 
 	public void GasPedalOn(){ gasPedal = true; }
