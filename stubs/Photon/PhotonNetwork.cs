@@ -16,11 +16,14 @@ public class PhotonView : Photon.MonoBehaviour {
 	public PhotonPlayer owner;	// null for scene objects
 	public object[] instantiationData;
 
-	// Runs here what this client would run; what only other clients would run is dropped (there are none).
+	// Runs here what this client would run; what goes to the other clients (only server entries here) is logged.
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters) {
 		if (PhotonNetwork.room == null) {
 			Debug.Log("Photon: RPC " + methodName + " dropped, not in a room");
 			return;
+		}
+		if (target != PhotonTargets.MasterClient || !PhotonNetwork.isMasterClient) {
+			Debug.Log("Photon: RPC " + methodName + "(" + string.Join(", ", parameters) + ") sent to " + target);
 		}
 		if (target == PhotonTargets.All || target == PhotonTargets.AllBuffered || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient)) {
 			Run(gameObject, methodName, parameters);

@@ -69,6 +69,9 @@ public static class PhotonServer {
 
 	public static void Hold(bool on) { hold = on; }
 
+	// The connection drops (the network is lost), as no request of this client's: OnDisconnectedFromPhoton follows.
+	public static void Drop() { PhotonNetwork.Disconnect(); }
+
 	public static PhotonPlayer Find(string player) {
 		Room r = PhotonNetwork.room;
 		return (r == null ? null : r.players.Find(x => x.name == player)) ?? rooms.SelectMany(x => x.players).FirstOrDefault(x => x.name == player);

@@ -81,13 +81,18 @@ namespace UnityEngine
 			if (ms.Length == 0) return false;
 			var m = ms.FirstOrDefault(x => x.GetParameters().Length == (arg == null ? 0 : 1)) ?? ms[0];
 			var ps = m.GetParameters();
+			if (arg == null && ps.Length == 1)
+			{
+				Debug.LogError("Failed to call function " + name + " of class " + mb.GetType().Name + ". Calling function " + name + " with no parameters but the function requires 1.");
+				return true;
+			}
 			object[] args = null;
 			if (ps.Length == 1)
 			{
 				var pt = ps[0].ParameterType;
 				if (arg != null && !pt.IsInstanceOfType(arg) && arg is IConvertible)
 					try { arg = Convert.ChangeType(arg, pt, System.Globalization.CultureInfo.InvariantCulture); } catch (Exception) { }
-				args = new[] { arg ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
+				args = new[] { arg };
 			}
 			try { result = m.Invoke(mb, args); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
