@@ -15,7 +15,7 @@ public class ScratchSP : GameTest
 		Run("send Controller ModeSelect", "send Controller MapSelect", "send Controller VehicleSelect", "send Controller StartGame", "wait 1");
 		P("start");
 		Run("axis Gas 1");
-		for (int i = 0; i < 80; i++) { Run("wait 0.05"); if (V.transform.position.z > 90 && V.transform.position.z < 150) P("t"); if (V.transform.position.z > 108) Run("axis Roll " + roll); }
+		for (int i = 0; i < 200; i++) { Run("wait 0.05"); if (V.transform.position.z > 90 && V.transform.position.z < 150) P("t"); if (V.transform.position.z > 108) Run("axis Roll " + roll); }
 		o.WriteLine(GameHost.Show());
 	}
 }

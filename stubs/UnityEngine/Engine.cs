@@ -195,6 +195,8 @@ namespace UnityEngine
 					foreach (var c in mb.coroutines.ToArray())
 						if (mb.Running && !c.done && c.steppedFrame != Time.frameCount && c.Ready) { c.Step(); again = true; }
 			}
+			// scripts enabled during Update start before their first LateUpdate, as in Unity
+			foreach (var mb in behaviours.ToArray()) if (mb.Running && !mb.started) StartScript(mb);
 			Each("LateUpdate", mb => mb.started);
 			Each("OnGUI", mb => mb.started);
 			var due = pendingDestroy.Where(p => p.at <= Time.time + 1e-5f).ToArray();
