@@ -60,9 +60,15 @@ public class GameHost
 			case "prefs": return string.Join("", PlayerPrefs.Lines().Select(l => l + "\n"));
 			case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return string.Empty;
 			case "send":
-				GameObject target = Find(words[1]);
-				string argument = words.Length > 3 ? string.Join(" ", words.Skip(3)) : null;
-				if (argument == null) target.SendMessage(words[2]); else target.SendMessage(words[2], argument);
+				// The path may hold spaces ("Main Camera"): it is the shortest run of words naming an object.
+				int n = 2;
+				while (n < words.Length - 1 && Lookup(string.Join(" ", words.Skip(1).Take(n - 1))) == null)
+				{
+					n++;
+				}
+				GameObject target = Find(string.Join(" ", words.Skip(1).Take(n - 1)));
+				string argument = words.Length > n + 1 ? string.Join(" ", words.Skip(n + 1)) : null;
+				if (argument == null) target.SendMessage(words[n]); else target.SendMessage(words[n], argument);
 				break;
 			case "key": Input.Press(rest); break;
 			case "axis": Input.SetAxis(string.Join(" ", words.Skip(1).Take(words.Length - 2)), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture)); break;
@@ -84,18 +90,20 @@ public class GameHost
 	// An object by path: its first part names a root object of the scene (active or not), the rest is found below it.
 	public static GameObject Find(string path)
 	{
-		string[] parts = path.Split(new[] { '/' }, 2);
-		GameObject root = Engine.Roots().Where(r => r.name == parts[0]).OrderBy(r => r.activeSelf ? 0 : 1).FirstOrDefault();
-		if (root == null)
-		{
-			throw new ArgumentException("no object " + path);
-		}
-		Transform found = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+		GameObject found = Lookup(path);
 		if (found == null)
 		{
 			throw new ArgumentException("no object " + path);
 		}
-		return found.gameObject;
+		return found;
+	}
+
+	static GameObject Lookup(string path)
+	{
+		string[] parts = path.Split(new[] { '/' }, 2);
+		GameObject root = Engine.Roots().Where(r => r.name == parts[0]).OrderBy(r => r.activeSelf ? 0 : 1).FirstOrDefault();
+		Transform found = root == null || parts.Length == 1 ? (root ? root.transform : null) : root.transform.Find(parts[1]);
+		return found ? found.gameObject : null;
 	}
 
 	// The player's car: the camera's target, in single player and online alike.

@@ -442,6 +442,8 @@ public static class Levels
 		GameObject spikes = Obj("Spikes", t, new Vector3(-20f, 0.2f, 100f));
 		spikes.tag = "Spikes";
 		Box(spikes, new Vector3(6f, 0.4f, 2f), true);
+		// The vehicle select stage under ControlScript.spawnPointVS.
+		Box(Obj("Stage", t, new Vector3(-65f, 27f, -228f)), new Vector3(8f, 1f, 8f));
 		// A jump ahead of the spawn: two steps up (the cars' rays meet boxes, not slopes) and a drop.
 		Box(Obj("Ramp", t, new Vector3(0, 0.6f, 100f)), new Vector3(8f, 1.2f, 10f));
 		Box(Obj("RampTop", t, new Vector3(0, 1.2f, 107.5f)), new Vector3(8f, 2.4f, 5f));

@@ -459,7 +459,7 @@ public class HUDScript : MonoBehaviour
                 healthShadow3.localPosition = new Vector3(healthShadow3.localPosition.x, 0.012f * sR, healthShadow3.localPosition.z);
             }
 
-            timerText.text = "Survival Time: " + Mathf.Floor((targetScript.survivalTime / 60) % 60).ToString() + ":" + Mathf.Floor(targetScript.survivalTime % 60).ToString("00") + "." + (targetScript.survivalTime * 100f % 100).ToString("00");
+            timerText.text = "Survival Time: " + Mathf.Floor((targetScript.survivalTime / 60) % 60).ToString() + ":" + Mathf.Floor(targetScript.survivalTime % 60).ToString("00") + "." + Mathf.Floor(targetScript.survivalTime * 100f % 100).ToString("00");
 
             if (timerShadow0 && timerShadow1 && timerShadow2 && timerShadow3)
             {
