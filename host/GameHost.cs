@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using ExitGames.Client.Photon;
@@ -9,6 +10,10 @@ using ExitGames.Client.Photon;
 public class GameHost
 {
 	public const float FrameTime = 1f / 60f;
+	// The scripts that the interface's buttons target (the camera button's CameraScript, the pedals' VehicleParent, the inputs' UIInput among them).
+	static readonly Type[] ButtonTargets = { typeof(ControlScript), typeof(CurrencyManager), typeof(RandomMatchmaker), typeof(CameraScript), typeof(PhotonController), typeof(UpdatesPopup), typeof(VehicleParent), typeof(UIInput) };
+	// The buttons' handlers that ControlScript and RandomMatchmaker keep private (their buttons send by SendMessage).
+	static readonly string[] PrivateHandlers = { "Respawn", "StartGame", "VehicleSelect", "VehicleSelectLeft", "VehicleSelectRight", "VehicleSelectBack", "ModeSelectMultiPlayerLocal", "ModeSelectMultiPlayerOnline", "ModeSelectBack", "LoginButton", "OnlineLobbyBack", "DisconnectedBack", "MoreGamesMainMenu", "MoreGamesGameOver", "IASMainMenu", "IASGameOver", "Settings", "GraphicsToggle", "SoundToggle", "Fire" };
 	readonly string prefsPath;
 
 	public GameHost(string prefsPath)
@@ -68,6 +73,10 @@ public class GameHost
 				}
 				GameObject target = Find(string.Join(" ", words.Skip(1).Take(n - 1)));
 				string argument = words.Length > n + 1 ? string.Join(" ", words.Skip(n + 1)) : null;
+				if (!ButtonSends(target, words[n], argument))
+				{
+					return "no button sends " + words[n] + "\n";
+				}
 				if (argument == null) target.SendMessage(words[n]); else target.SendMessage(words[n], argument);
 				break;
 			case "key": Input.Press(rest); break;
@@ -81,13 +90,27 @@ public class GameHost
 			case "untouch": Engine.Trigger(CarFront(), Find(rest).GetComponent<Collider>(), false); break;
 			case "crash": Crash(Find(rest)); break;
 			case "notify": GameThrive.Notify(rest); break;
+			case "banner": MoreGamers.DeliverBanner(rest); break;
+			case "ping": PhotonServer.ping = int.Parse(rest); break;
 			default: return "unknown command: " + words[0] + "\n";
 		}
 		Engine.Frame(FrameTime);
 		return string.Empty;
 	}
 
-	// An object by path: its first part names a root object of the scene (active or not), the rest is found below it.
+	// What a button can send: a public method of a button target (or one of the private handlers), taking nothing or
+	// one string (NGUI's events), or the typing that UICamera sends an input.
+	static bool ButtonSends(GameObject target, string method, string argument)
+	{
+		Type[] parameters = argument == null ? Type.EmptyTypes : new[] { typeof(string) };
+		BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | (PrivateHandlers.Contains(method) ? BindingFlags.NonPublic : 0);
+		return target.GetComponents<MonoBehaviour>().Where(c => ButtonTargets.Contains(c.GetType())).Any(c => c is UIInput
+			? method == "OnInput" && argument != null
+			: c.GetType().GetMethod(method, flags, null, parameters, null) != null);
+	}
+
+	// An object by path: its first part names a root object of the scene (active or not), the rest is found below it;
+	// a plain name that no root object has is found anywhere in the scene, as GameObject.Find does.
 	public static GameObject Find(string path)
 	{
 		GameObject found = Lookup(path);
@@ -103,7 +126,7 @@ public class GameHost
 		string[] parts = path.Split(new[] { '/' }, 2);
 		GameObject root = Engine.Roots().Where(r => r.name == parts[0]).OrderBy(r => r.activeSelf ? 0 : 1).FirstOrDefault();
 		Transform found = root == null || parts.Length == 1 ? (root ? root.transform : null) : root.transform.Find(parts[1]);
-		return found ? found.gameObject : null;
+		return found ? found.gameObject : parts.Length == 1 ? GameObject.Find(path) : null;
 	}
 
 	// The player's car: the camera's target, in single player and online alike.
@@ -131,7 +154,14 @@ public class GameHost
 	static void Join(string[] words)
 	{
 		string prefab = words.Length > 2 && !words[2].Contains("=") ? words[2] : null;
+		// A player who arrives has what every client of the game sets on joining (RandomMatchmaker.OnJoinedRoom),
+		// unless the command names other values.
 		Hashtable props = new Hashtable();
+		if (PhotonServer.Find(words[1]) == null)
+		{
+			props["score"] = 0;
+			props["InfectedStatus"] = "Zombie";
+		}
 		foreach (string pair in words.Skip(prefab == null ? 2 : 3))
 		{
 			string[] kv = pair.Split(new[] { '=' }, 2);

@@ -345,9 +345,9 @@ public static class Levels
 		control.GarageObjects = garage;
 		control.ClassicMap = classic;
 		control.BlockMap = block;
-		controller.AddComponent<CurrencyManager>();
 		controller.AddComponent<BannedWords>();
-		controller.AddComponent<OnlineVehicleManager>();
+		Obj("CurrencyManager", null).AddComponent<CurrencyManager>();
+		Obj("OnlineVehicleManager", null).AddComponent<OnlineVehicleManager>();
 		classic.transform.Find("RocketJump").GetComponent<RocketJump>().controlScript = control;
 	}
 

@@ -169,6 +169,7 @@ public class GarageTests : GameTest
 		Assert.Equal("$4.99", Label(Store + "5000credits/Cost"));
 		Run("send Controller BuyIAP 500credits");
 		Assert.True(Shown("IAPStore/ErrorLabel"));
+		Assert.Single(Log.Split('\n'), l => l.Contains("Purchase of: 500 Credits failed."));
 		Assert.Equal(10, Credits);
 		Bought("500credits");
 		Assert.Equal(510, Credits);
@@ -248,5 +249,18 @@ public class GarageTests : GameTest
 		CreditsEverywhere(5);
 		CurrencyManager.Instance.Withdraw(6);
 		CreditsEverywhere(5);
+	}
+
+	// The host sends what a button can: no credits, unlocks or purchases that the game keeps behind the store.
+	[Fact]
+	public void Send_RefusesWhatNoButtonSends()
+	{
+		Garage();
+		Assert.Equal("no button sends UnlockAll\nno button sends Deposit\nno button sends Withdraw\nno button sends BuyVehicle\nno button sends videoCallback\n",
+			Run("send CurrencyManager UnlockAll", "send CurrencyManager Deposit 5000", "send CurrencyManager Withdraw -1000", "send Controller BuyVehicle Sports Car", "send Controller videoCallback Finished"));
+		Run("send Controller BuyVehicle");
+		Assert.Equal(10, Credits);
+		Assert.Equal("false", PlayerPrefs.GetString("UnlockedAll"));
+		Assert.DoesNotContain("Failed to call function", Log);
 	}
 }

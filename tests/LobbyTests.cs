@@ -314,8 +314,7 @@ public class LobbyTests : GameTest
 	public void PingLabel_TurnsYellowAt100_RedAt200(int ping, string colour)
 	{
 		InRoom();
-		PhotonServer.ping = ping;
-		Run("wait 0.1");
+		Run("ping " + ping, "wait 0.1");
 		Assert.Equal("Ping: " + ping, Label("PingLabel"));
 		Assert.Equal(colour == "white" ? Color.white : colour == "yellow" ? Color.yellow : Color.red, UI("PingLabel").GetComponent<UILabel>().color);
 	}

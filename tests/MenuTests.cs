@@ -52,14 +52,14 @@ public class MenuTests : GameTest
 		Assert.Equal(0, PlayerPrefs.GetInt("AudioLevel"));
 		Assert.Equal("Disabled", GameThrive.Tags["Notifications"]);
 
-		Run("send Controller RestoreTransactions");
+		Run("send CurrencyManager RestoreTransactions");
 		Assert.True(Shown("Settings/RestorePopup"));
 		Assert.Equal("Failed", Label("Settings/RestorePopup/Title"));
 		Assert.Equal("No purchases to restore. (Credit purchases cannot be restored)", Label("Settings/RestorePopup/Message"));
 		Run("key escape");
 		Assert.False(Shown("Settings/RestorePopup"));
 		Assert.True(Shown("Settings"));
-		Run("send Controller RestoreTransactions", "send Controller CloseRestorePopup");
+		Run("send CurrencyManager RestoreTransactions", "send Controller CloseRestorePopup");
 		Assert.False(Shown("Settings/RestorePopup"));
 		Run("key escape", "wait 0.1");
 		Assert.False(Shown("Settings"));
@@ -95,7 +95,7 @@ public class MenuTests : GameTest
 		host.Start();
 		host.Wait(6f);
 		Assert.Equal("false", PlayerPrefs.GetString("UnlockedAll"));
-		Run("send Controller Settings", "send Controller RestoreTransactions");
+		Run("send Controller Settings", "send CurrencyManager RestoreTransactions");
 		Assert.Equal("Success!", Label("Settings/RestorePopup/Title"));
 		Assert.Equal("All previously purchased content has been unlocked.", Label("Settings/RestorePopup/Message"));
 		Assert.Equal("true", PlayerPrefs.GetString("UnlockedAll"));
@@ -177,8 +177,7 @@ public class MenuTests : GameTest
 		try
 		{
 			Run("send Controller BuyPremiumVersion", "send Controller GoToStuntCarArena", "send Controller MoreGamesMainMenu", "send Controller MoreGamesGameOver", "send Controller IASMainMenu");
-			MoreGamers.DeliverBanner("http://promo.example/ad");
-			Run("send Controller IASMainMenu", "send Controller IASGameOver");
+			Run("banner http://promo.example/ad", "send Controller IASMainMenu", "send Controller IASGameOver");
 		}
 		finally
 		{

@@ -47,7 +47,7 @@ public class RoundTests : GameTest
 		Seed(draws.ToArray());
 		foreach (string other in others)
 		{
-			Run("join " + other + " InfectedStatus=Zombie");
+			Run("join " + other);
 		}
 		Run("wait 2.1");
 		for (int i = 0; mode == "Infection" && i < others.Length; i++)

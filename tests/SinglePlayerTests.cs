@@ -185,9 +185,10 @@ public class SinglePlayerTests : GameTest
 		CameraScript cam = ControlScript.camScript;
 		Run("key Camera Mode");
 		Assert.True(cam.mode);
-		Run("key Camera Pos");
+		Run("key Camera Pos", "wait 0.1");
 		Assert.Equal(1, cam.pos);
-		cam.SendMessage("ChangeCamera");
+		Assert.NotNull(cam.transform.parent);
+		Run("send Main Camera ChangeCamera");
 		Assert.Equal(0, cam.pos);
 		Run("key Camera Mode");
 		Assert.False(cam.mode);
@@ -372,7 +373,9 @@ public class SinglePlayerTests : GameTest
 		Assert.True(Shown("InGame") && !Shown("MainMenu") && !Shown("Loading"));
 		Assert.Equal(2, PlayerPrefs.GetInt("Bike"));
 
-		Run("send Controller BacktoMenu", "wait 0.5");
+		Run("send Controller BacktoMenu");
+		Assert.Contains("MainMenu/TitleFree\n", GameHost.Show());
+		Assert.DoesNotContain("MainMenu/Title\n", GameHost.Show());
 		Assert.True(Shown("MainMenu") && !Shown("InGame"));
 		Assert.Empty(Vehicles);
 

@@ -164,6 +164,7 @@ namespace UnityEngine
 					if (mb.Running) Call(mb, method);
 				}
 		}
+		static void StartNew() { foreach (var mb in behaviours.ToArray()) if (mb.Running && !mb.started) StartScript(mb); }
 		static void StartScript(MonoBehaviour mb)
 		{
 			mb.started = true;
@@ -174,7 +175,7 @@ namespace UnityEngine
 		{
 			Time.BeginFrame(dt);
 			Input.NextFrame();
-			foreach (var mb in behaviours.ToArray()) if (mb.Running && !mb.started) StartScript(mb);
+			StartNew();
 			fixedAccum += Time.deltaTime;
 			while (Time.fixedDeltaTime > 0 && fixedAccum >= Time.fixedDeltaTime - 1e-6)
 			{
@@ -196,7 +197,7 @@ namespace UnityEngine
 						if (mb.Running && !c.done && c.steppedFrame != Time.frameCount && c.Ready) { c.Step(); again = true; }
 			}
 			// scripts enabled during Update start before their first LateUpdate, as in Unity
-			foreach (var mb in behaviours.ToArray()) if (mb.Running && !mb.started) StartScript(mb);
+			StartNew();
 			Each("LateUpdate", mb => mb.started);
 			Each("OnGUI", mb => mb.started);
 			var due = pendingDestroy.Where(p => p.at <= Time.time + 1e-5f).ToArray();
@@ -208,6 +209,8 @@ namespace UnityEngine
 				pendingLevel = null; pendingOp = null;
 				LoadLevel(level);
 				if (op != null) op.isDone = true;
+				// the new scene's scripts start before its first frame is drawn
+				StartNew();
 			}
 		}
 
