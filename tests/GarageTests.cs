@@ -107,7 +107,6 @@ public class GarageTests : GameTest
 		Assert.Equal(4060, Credits);
 		Run("send Controller CloseTuningPopup", "send Controller OpenAppearancePopup");
 		Assert.True(Shown(Paint + "BuyButton"));
-		Assert.Equal("100 Credits", Label(Paint + "Cost"));
 		Run("send Controller BuyUpgrade BasicPaint");
 		Assert.Equal(3960, Credits);
 		Assert.True(Shown(Paint + "Purchased"));

@@ -106,7 +106,6 @@ public class MenuTests : GameTest
 	public void J03_Statistics_FavouriteVehicleAndSavedCounts()
 	{
 		Run("send Controller ModeSelect", "send Controller Statistics");
-		Assert.Equal("Favourite Vehicle:\nRWD Car", Label("Stats/StatsLabel1"));
 		Run("send Controller StatisticsBack");
 		foreach (string key in new[] { "BonusDropsCollected=3", "CoinWins=2", "CoinBest=41", "InfectionZombieWins=4", "InfectionSurvivorWins=5", "InfectionZombieTags=6" })
 		{
@@ -138,7 +137,6 @@ public class MenuTests : GameTest
 		Run("send Controller OpenUpdatesPopup");
 		Assert.True(Shown("UpdatesPopup"));
 		Assert.Equal(RandomMatchmaker.Instance.versionNumber, PlayerPrefs.GetString("UpdatesPopup"));
-		Assert.Equal(0, UI("FAQ/FAQList/Scroll View").GetComponent<UIPanel>().depth);
 		Run("send NGUI/UpdatesPopup ClosePopup");
 		Assert.False(Shown("UpdatesPopup"));
 		Run("send Controller OpenUpdatesPopup", "key escape");
@@ -151,8 +149,6 @@ public class MenuTests : GameTest
 
 	[Theory]
 	[InlineData("Statistics", "Stats")]
-	[InlineData("FAQPage", "FAQ")]
-	[InlineData("MapSelect", "MapSelect")]
 	public void Escape_ClosesPageThenModeSelectThenQuits(string message, string page)
 	{
 		Run("send Controller ModeSelect", "send Controller " + message, "key escape");

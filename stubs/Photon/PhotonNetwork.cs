@@ -8,13 +8,11 @@ using UnityEngine;
 
 namespace Photon {
 	public class MonoBehaviour : UnityEngine.MonoBehaviour {
-		public PhotonView photonView { get { return GetComponent<PhotonView>(); } }
 	}
 }
 
 public class PhotonView : Photon.MonoBehaviour {
 	public PhotonPlayer owner;	// null for scene objects
-	public object[] instantiationData;
 
 	// Runs here what this client would run; what goes to the other clients (only server entries here) is logged.
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters) {
@@ -137,7 +135,7 @@ public static class PhotonNetwork {
 	}
 
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data = null) {
-		return PhotonServer.Spawn(prefabName, position, rotation, player, data);
+		return PhotonServer.Spawn(prefabName, position, rotation, player);
 	}
 
 	public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data) {
@@ -145,7 +143,7 @@ public static class PhotonNetwork {
 			Debug.LogError("Photon: only the master client instantiates scene objects");
 			return null;
 		}
-		return PhotonServer.Spawn(prefabName, position, rotation, null, data);
+		return PhotonServer.Spawn(prefabName, position, rotation, null);
 	}
 
 	public static void Destroy(GameObject targetGo) {

@@ -42,19 +42,18 @@ public static class PhotonServer {
 		}
 		if (props != null) p.SetCustomProperties(props);
 		if (arrived) Send("OnPhotonPlayerConnected", p);
-		if (prefab != null) Spawn(prefab, Vector3.zero, Quaternion.identity, p, null);
+		if (prefab != null) Spawn(prefab, Vector3.zero, Quaternion.identity, p);
 	}
 
 	public static void Leave(string player) {
 		foreach (Room r in rooms.ToArray()) {
 			PhotonPlayer p = r.players.Find(x => !x.isLocal && x.name == player);
 			if (p == null) continue;
-			bool switched = RemovePlayer(r, p);
+			RemovePlayer(r, p);
 			if (r != PhotonNetwork.room) continue;
 			foreach (PhotonView v in UnityEngine.Object.FindObjectsOfType(typeof(PhotonView))) {
 				if (v.owner == p) UnityEngine.Object.Destroy(v.gameObject);
 			}
-			if (switched) Send("OnMasterClientSwitched", r.master);
 			Send("OnPhotonPlayerDisconnected", p);
 		}
 	}
@@ -117,7 +116,6 @@ public static class PhotonServer {
 		if (PhotonNetwork.room != null && roomMarker == null) {
 			LeaveRoom();
 			PhotonNetwork.connectionStateDetailed = PeerState.JoinedLobby;
-			Send("OnLeftRoom");
 			Send("OnJoinedLobby");
 		}
 		var now = queue.ToArray();
@@ -139,7 +137,7 @@ public static class PhotonServer {
 		}
 	}
 
-	internal static GameObject Spawn(string prefab, Vector3 pos, Quaternion rot, PhotonPlayer owner, object[] data) {
+	internal static GameObject Spawn(string prefab, Vector3 pos, Quaternion rot, PhotonPlayer owner) {
 		UnityEngine.Object asset = Resources.Load(prefab);
 		if (asset == null) {
 			Debug.LogError("Photon: no prefab " + prefab);
@@ -149,7 +147,6 @@ public static class PhotonServer {
 		PhotonView v = go.GetComponent<PhotonView>();
 		if (v == null) v = go.AddComponent<PhotonView>();
 		v.owner = owner;
-		v.instantiationData = data;
 		return go;
 	}
 
@@ -158,7 +155,6 @@ public static class PhotonServer {
 	internal static void Connect() {
 		PhotonNetwork.connectionStateDetailed = PeerState.JoinedLobby;
 		PhotonHandler.BestRegionCodeInPreferences = CloudRegionCode.eu;
-		Send("OnConnectedToPhoton");
 		Send("OnJoinedLobby");
 	}
 
@@ -170,21 +166,19 @@ public static class PhotonServer {
 		var room = new Room(name, maxPlayers);
 		rooms.Add(room);
 		Enter(room);
-		Send("OnCreatedRoom");
 		Send("OnJoinedRoom");
 	}
 
 	// name null: a random open room.
 	internal static void JoinRoom(string name) {
 		if (name == null) {
-			Room open = rooms.FirstOrDefault(r => r.open && r.visible && !r.full);
+			Room open = rooms.FirstOrDefault(r => r.visible && !r.full);
 			if (open == null) Fail("OnPhotonRandomJoinFailed", ErrorCode.NoRandomMatchFound, "No match found.");
 			else { Enter(open); Send("OnJoinedRoom"); }
 			return;
 		}
 		Room room = rooms.FirstOrDefault(r => r.name == name);
 		if (room == null) Fail("OnPhotonJoinRoomFailed", ErrorCode.GameDoesNotExist, "Game does not exist.");
-		else if (!room.open) Fail("OnPhotonJoinRoomFailed", ErrorCode.GameClosed, "Game closed.");
 		else if (room.full) Fail("OnPhotonJoinRoomFailed", ErrorCode.GameFull, "Game full.");
 		else { Enter(room); Send("OnJoinedRoom"); }
 	}
@@ -214,15 +208,14 @@ public static class PhotonServer {
 		roomMarker = null;
 	}
 
-	// True when the master changed: the remaining player with the lowest ID takes over; an empty room closes.
-	static bool RemovePlayer(Room r, PhotonPlayer p) {
+	// When the master leaves, the remaining player with the lowest ID takes over; an empty room closes.
+	static void RemovePlayer(Room r, PhotonPlayer p) {
 		r.players.Remove(p);
 		if (r.players.Count == 0) {
 			rooms.Remove(r);
-			return false;
+			return;
 		}
-		if (r.master != p) return false;
+		if (r.master != p) return;
 		r.master = r.players.OrderBy(x => x.ID).First();
-		return true;
 	}
 }

@@ -22,8 +22,6 @@ public class PhotonPlayer {
 
 	public PhotonPlayer(bool isLocal, int id, string name) { this.isLocal = isLocal; ID = id; this.name = name; }
 
-	public bool isMasterClient { get { return PhotonNetwork.room != null && PhotonNetwork.room.master == this; } }
-
 	// Merges; a null value removes the key.
 	public void SetCustomProperties(ExitGames.Client.Photon.Hashtable props) {
 		foreach (var kv in props) {
@@ -41,8 +39,6 @@ public static class ScoreExtensions {
 		player.SetCustomProperties(h);
 	}
 
-	public static void AddScore(this PhotonPlayer player, int score) { SetScore(player, GetScore(player) + score); }
-
 	public static int GetScore(this PhotonPlayer player) {
 		object v = player.customProperties["score"];
 		return v == null ? 0 : Convert.ToInt32(v, System.Globalization.CultureInfo.InvariantCulture);
@@ -52,7 +48,7 @@ public static class ScoreExtensions {
 public class RoomInfo {
 	public string name;
 	public int maxPlayers;
-	public bool open = true, visible = true;
+	public bool visible = true;
 	internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
 	public int playerCount { get { return players.Count; } }
 	internal bool full { get { return maxPlayers > 0 && players.Count >= maxPlayers; } }
@@ -74,7 +70,6 @@ public class TypedLobby {
 
 public static class ErrorCode {
 	public const int GameFull = 32765;
-	public const int GameClosed = 32764;
 	public const int GameIdAlreadyExists = 32766;
 	public const int NoRandomMatchFound = 32760;
 	public const int GameDoesNotExist = 32758;
@@ -82,9 +77,9 @@ public static class ErrorCode {
 
 public enum PeerState { PeerCreated, Connecting, JoinedLobby, Joining, Joined, Disconnected }
 
-public enum CloudRegionCode { eu, us, asia, jp, none }
+public enum CloudRegionCode { eu, none }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum PhotonTargets { All, MasterClient, AllBuffered }
 
 public sealed class RPC : Attribute {
 }

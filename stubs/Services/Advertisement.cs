@@ -12,14 +12,12 @@ namespace UnityEngine.Advertisements {
 
 	public static class Advertisement {
 		public static ShowResult? nextResult;
-		public static int shown;
 
 		public static bool isReady(string zoneId) { return true; }
 
 		public static void Show(string zoneId, ShowOptions options) {
 			ShowResult result = nextResult ?? ShowResult.Finished;
 			nextResult = null;
-			shown++;
 			if (options != null && options.resultCallback != null) options.resultCallback(result);
 		}
 	}

@@ -5,23 +5,19 @@ using System.Collections.Generic;
 public static class GameThrive {
 	public delegate void NotificationReceived(string message, Dictionary<string, object> additionalData, bool isActive);
 
-	public static string appId, googleProjectNumber;
 	public static NotificationReceived handler;
 	static Dictionary<string, string> tags;
 	public static Dictionary<string, string> Tags { get { return tags ?? (tags = new Dictionary<string, string>()); } }
 
 	public static void Init(string appId, string googleProjectNumber, NotificationReceived handler) {
-		GameThrive.appId = appId;
-		GameThrive.googleProjectNumber = googleProjectNumber;
 		GameThrive.handler = handler;
 	}
 
 	public static void SendTag(string key, string value) { Tags[key] = value; }
 
-	// Returns false when no handler is registered (the notification is dropped).
-	public static bool Notify(string message) {
-		if (handler == null) return false;
+	// The notification is dropped when no handler is registered.
+	public static void Notify(string message) {
+		if (handler == null) return;
 		handler(message, new Dictionary<string, object>(), true);
-		return true;
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the MoreGamers promo SDK (MoreGamers, MG.Enums, MG.Events; not available here): banner() records
-// the request; no banner arrives unless the host or a test calls DeliverBanner, which raises OnBannerReceived.
+// Stand-in for the MoreGamers promo SDK (MoreGamers, MG.Enums, MG.Events; not available here): banner() asks
+// for one; no banner arrives unless the host or a test calls DeliverBanner, which raises OnBannerReceived.
 using System;
 
 namespace MG.Enums {
@@ -8,7 +8,7 @@ namespace MG.Enums {
 
 namespace MG.Events {
 	public class EventBannerArgs : EventArgs {
-		public string ClickURL, ImageURL;
+		public string ClickURL;
 	}
 }
 
@@ -16,12 +16,11 @@ public class MoreGamers {
 	public static EventHandler<MG.Events.EventBannerArgs> OnBannerReceived;
 	static MoreGamers instance;
 	public static MoreGamers Instance { get { return instance ?? (instance = new MoreGamers()); } }
-	public MG.Enums.BannerSize? requested;
 
-	public void banner(MG.Enums.BannerSize size) { requested = size; }
+	public void banner(MG.Enums.BannerSize size) { }
 
 	// Hook for the host and tests: the promo service delivers a banner.
-	public static void DeliverBanner(string clickUrl, string imageUrl = null) {
-		if (OnBannerReceived != null) OnBannerReceived(Instance, new MG.Events.EventBannerArgs { ClickURL = clickUrl, ImageURL = imageUrl });
+	public static void DeliverBanner(string clickUrl) {
+		if (OnBannerReceived != null) OnBannerReceived(Instance, new MG.Events.EventBannerArgs { ClickURL = clickUrl });
 	}
 }

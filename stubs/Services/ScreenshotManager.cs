@@ -4,11 +4,8 @@ using System.Collections;
 using UnityEngine;
 
 public static class ScreenshotManager {
-	public static int saved;
-
 	public static IEnumerator Save(string fileName, string albumName, bool callback) {
 		yield return null;
-		saved++;
 		Debug.Log("screenshot " + albumName + "/" + fileName);
 	}
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
 
-public enum PurchaseType { Consumable, NonConsumable, Subscription }
+public enum PurchaseType { Consumable, NonConsumable }
 
 public class PurchasableItem {
 	public string Id, name, localizedPriceString;

@@ -22,8 +22,6 @@ namespace UnityEngine
 		public Component GetComponent(string type) => go.GetComponent(type);
 		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T[] GetComponents<T>() where T : Component => go.GetComponents<T>();
-		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
-		public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
 
@@ -31,9 +29,7 @@ namespace UnityEngine
 		public Rigidbody rigidbody => go.rigidbody;
 		public Collider collider => go.collider;
 		public ParticleSystem particleSystem => go.particleSystem;
-		public Light light => go.light;
 		public Camera camera => go.camera;
-		public AudioSource audio => go.audio;
 
 		public void SendMessage(string method) => go.SendMessage(method);
 		public void SendMessage(string method, object value) => go.SendMessage(method, value);
@@ -79,7 +75,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1 : 0;
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -230,10 +230,8 @@ namespace UnityEngine
 		}
 		public static void Collide(Collider a, Collider b, Vector3 relativeVelocity)
 		{
-			Vector3 pa = a.bounds.center, pb = b.bounds.center, n = (pa - pb).normalized;
-			var contact = new[] { new ContactPoint { point = (pa + pb) / 2, normal = n } };
-			Deliver(a, "OnCollisionEnter", new Collision(b, relativeVelocity, contact));
-			Deliver(b, "OnCollisionEnter", new Collision(a, -relativeVelocity, new[] { new ContactPoint { point = contact[0].point, normal = -n } }));
+			Deliver(a, "OnCollisionEnter", new Collision(b, relativeVelocity));
+			Deliver(b, "OnCollisionEnter", new Collision(a, -relativeVelocity));
 		}
 
 		public static void Reset()

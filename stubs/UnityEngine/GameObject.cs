@@ -56,8 +56,6 @@ namespace UnityEngine
 		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
 		public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 		public T[] GetComponents<T>() where T : Component => components.OfType<T>().Where(c => !c.destroyed).ToArray();
-		public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type, false).FirstOrDefault();
-		public T GetComponentInChildren<T>() where T : Component => (T)GetComponentInChildren(typeof(T));
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
 			var r = new List<Component>();
@@ -77,9 +75,7 @@ namespace UnityEngine
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Collider collider => GetComponent<Collider>();
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-		public Light light => GetComponent<Light>();
 		public Camera camera => GetComponent<Camera>();
-		public AudioSource audio => GetComponent<AudioSource>();
 
 		public void SendMessage(string method) => SendMessage(method, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string method, object value) => SendMessage(method, value, SendMessageOptions.RequireReceiver);

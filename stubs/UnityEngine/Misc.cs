@@ -15,7 +15,6 @@ namespace UnityEngine
 		static float dtv, scale = 1;
 		internal static bool inFixed;
 		public static float time => (float)(inFixed ? ft : t);
-		public static float fixedTime => (float)ft;
 		public static float deltaTime => inFixed ? fixedDeltaTime : dtv;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get => scale; set => scale = Math.Max(0, value); }
@@ -41,7 +40,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static HashSet<string> next = new HashSet<string>(), now = new HashSet<string>(), before = new HashSet<string>();
+		static HashSet<string> next = new HashSet<string>(), now = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static string Norm(string name)
 		{
@@ -50,18 +49,15 @@ namespace UnityEngine
 		}
 		public static void Press(string name) => next.Add(Norm(name));
 		public static void SetAxis(string name, float value) => axes[Norm(name)] = value;
-		internal static void NextFrame() { before = now; now = next; next = new HashSet<string>(); }
-		internal static void Reset() { next.Clear(); now.Clear(); before.Clear(); axes.Clear(); }
+		internal static void NextFrame() { now = next; next = new HashSet<string>(); }
+		internal static void Reset() { next.Clear(); now.Clear(); axes.Clear(); }
 
 		public static bool GetKey(KeyCode key) => now.Contains(Norm(key.ToString()));
 		public static bool GetKeyDown(KeyCode key) => GetKey(key);
-		public static bool GetKeyUp(KeyCode key) => !GetKey(key) && before.Contains(Norm(key.ToString()));
 		public static bool GetKey(string name) => now.Contains(Norm(name));
 		public static bool GetKeyDown(string name) => GetKey(name);
-		public static bool GetKeyUp(string name) => !GetKey(name) && before.Contains(Norm(name));
 		public static bool GetButton(string name) => GetKey(name);
 		public static bool GetButtonDown(string name) => GetKey(name);
-		public static bool GetButtonUp(string name) => GetKeyUp(name);
 		public static float GetAxis(string name) => axes.TryGetValue(Norm(name), out var v) ? v : 0;
 	}
 
@@ -77,8 +73,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => prefs.ContainsKey(key);
-		public static void DeleteKey(string key) => prefs.Remove(key);
-		public static void DeleteAll() => prefs.Clear();
 		static string Text(object v) => v is float f ? f.ToString("R", inv) : v is string s ? s.Replace("\\", "\\\\").Replace("\n", "\\n") : Convert.ToString(v, inv);
 		public static IEnumerable<string> Lines() => prefs.Keys.OrderBy(k => k, StringComparer.Ordinal).Select(k => k + "=" + Text(prefs[k])).ToArray();
 		public static void Save()
@@ -115,8 +109,6 @@ namespace UnityEngine
 	{
 		public static void Log(object message) => Console.Error.WriteLine(message);
 		public static void Log(object message, Object context) => Log(message);
-		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
@@ -133,7 +125,6 @@ namespace UnityEngine
 	{
 		public static int loadedLevel { get; internal set; }
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isEditor => false;
 		public static void LoadLevel(int index) => Engine.RequestLoad(index, null);
 		public static AsyncOperation LoadLevelAsync(int index) { var op = new AsyncOperation(); Engine.RequestLoad(index, op); return op; }
 		public static void OpenURL(string url) => Console.WriteLine("open " + url);

@@ -17,7 +17,6 @@ namespace UnityEngine
 		readonly int id = ++nextId;
 		string objName = "";
 		public virtual string name { get => objName; set => objName = value; }
-		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => ReferenceEquals(this, o);
 		public override int GetHashCode() => id;
@@ -124,7 +123,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (!Dead(obj)) Engine.ScheduleDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (!Dead(obj)) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			var go = obj as GameObject ?? (obj as Component)?.gameObject;

@@ -13,7 +13,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity, centerOfMass;
 		public float mass = 1, drag, angularDrag = 0.05f;
-		public bool useGravity = true, isKinematic, detectCollisions = true;
+		public bool isKinematic, detectCollisions = true;
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 		internal Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
@@ -32,9 +32,6 @@ namespace UnityEngine
 			}
 		}
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) velocity += Change(force, mode); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += Change(torque, mode); }
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
 		public void AddExplosionForce(float force, Vector3 pos, float radius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force)
 		{
 			Vector3 c = worldCenterOfMass, near = c;
@@ -122,25 +119,14 @@ namespace UnityEngine
 		public Rigidbody rigidbody => collider?.attachedRigidbody;
 	}
 
-	public struct ContactPoint { public Vector3 point, normal; }
-
 	public class Collision
 	{
 		public Collider collider { get; }
 		public Vector3 relativeVelocity { get; }
-		public ContactPoint[] contacts { get; }
 		public GameObject gameObject => collider.gameObject;
 		public Transform transform => collider.transform;
 		public Rigidbody rigidbody => collider.attachedRigidbody;
-		internal Collision(Collider c, Vector3 v, ContactPoint[] cs) { collider = c; relativeVelocity = v; contacts = cs; }
-	}
-
-	public struct LayerMask
-	{
-		public int value;
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-		public static int NameToLayer(string name) => Array.IndexOf(new[] { "Default", "TransparentFX", "Ignore Raycast", "-", "Water", "UI" }, name);
+		internal Collision(Collider c, Vector3 v) { collider = c; relativeVelocity = v; }
 	}
 
 	public static class Physics

@@ -11,11 +11,8 @@ namespace UnityEngine
 	{
 		public static Shader Find(string name) => new Shader { name = name };
 	}
-	public class Texture : Object { public int width, height; }
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
 
 	public class Material : Object
 	{
@@ -44,7 +41,6 @@ namespace UnityEngine
 		public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
 		public Material material { get { if (mats.Length == 0 || mats[0] == null) sharedMaterial = new Material(); return mats[0]; } set => sharedMaterial = value; }
 		public Material[] materials { get { if (mats.Length == 0) sharedMaterial = new Material(); return (Material[])mats.Clone(); } set => mats = (Material[])value.Clone(); }
-		public Material[] sharedMaterials { get => materials; set => materials = value; }
 		internal override Component CloneEngine()
 		{
 			var r = (Renderer)base.CloneEngine();
@@ -56,39 +52,32 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		Vector3[] verts = { }, norms = { };
-		Vector2[] uvs = { };
+		Vector3[] verts = { };
 		Color[] cols = { };
 		int[] tris = { };
 		public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])value.Clone(); }
-		public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = (Vector3[])value.Clone(); }
-		public Vector2[] uv { get => (Vector2[])uvs.Clone(); set => uvs = (Vector2[])value.Clone(); }
 		public Color[] colors { get => (Color[])cols.Clone(); set => cols = (Color[])value.Clone(); }
 		public int[] triangles { get => (int[])tris.Clone(); set => tris = (int[])value.Clone(); }
-		public int vertexCount => verts.Length;
-		internal Mesh Copy() => new Mesh { name = name, verts = verts, norms = norms, uvs = uvs, cols = cols, tris = tris };
+		internal Mesh Copy() => new Mesh { name = name, verts = verts, cols = cols, tris = tris };
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
 		{
-			var v = new List<Vector3>(); var n = new List<Vector3>(); var u = new List<Vector2>(); var c = new List<Color>(); var t = new List<int>();
+			var v = new List<Vector3>(); var c = new List<Color>(); var t = new List<int>();
 			foreach (var ci in combine)
 			{
 				if (ci.mesh == null) continue;
 				var m = useMatrices ? ci.transform : Matrix4x4.identity;
 				int offset = v.Count;
 				v.AddRange(ci.mesh.verts.Select(m.MultiplyPoint3x4));
-				n.AddRange(ci.mesh.norms.Select(x => m.MultiplyVector(x).normalized));
-				u.AddRange(ci.mesh.uvs);
 				c.AddRange(ci.mesh.cols);
 				t.AddRange(ci.mesh.tris.Select(i => i + offset));
 			}
-			verts = v.ToArray(); norms = n.ToArray(); uvs = u.ToArray(); cols = c.ToArray(); tris = t.ToArray();
+			verts = v.ToArray(); cols = c.ToArray(); tris = t.ToArray();
 		}
 	}
 	public struct CombineInstance
 	{
 		public Mesh mesh;
 		public Matrix4x4 transform;
-		public int subMeshIndex;
 	}
 
 	public class MeshFilter : Component
@@ -110,29 +99,24 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class AudioClip : Object { public float length; }
+	public class AudioClip : Object { }
 	public static class AudioListener { public static float volume = 1; }
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public float volume = 1, pitch = 1;
-		public bool loop, mute, playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		public void Play() => isPlaying = true;
 		public void Stop() => isPlaying = false;
-		public void Pause() => isPlaying = false;
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
 	}
 
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1, range = 10;
 	}
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
+		public float fieldOfView = 60, nearClipPlane = 0.3f, depth;
 		public static Camera main => (Camera)Object.FindObjectsOfType(typeof(Camera)).FirstOrDefault(c => ((Camera)c).enabled && ((Camera)c).CompareTag("MainCamera"));
 		float aspect => (float)Screen.width / Screen.height;
 		float TanHalf => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -145,8 +129,8 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public float duration = 5, startLifetime = 5, emissionRate = 10;
-		public bool loop = true, playOnAwake = true, enableEmission = true;
+		public float duration = 5, startLifetime = 5;
+		public bool loop = true, playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		public void Play() => isPlaying = true;
 		public void Stop() => isPlaying = false;

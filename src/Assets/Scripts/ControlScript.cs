@@ -107,7 +107,8 @@ public class ControlScript : MonoBehaviour {
 	public static bool respawning = false;
 	public static string moreGamesLink = "http://www.examplegames.example/tag/unity";
 	public string adURL = "default";
-	public string gameThriveAppId = string.Empty, googleProjectNumber = string.Empty;
+	public string gameThriveAppId = string.Empty;
+	public string googleProjectNumber = string.Empty;
 	
 	public static bool screenshotOption = false;
 	public static float screenshotTimer = 0f;

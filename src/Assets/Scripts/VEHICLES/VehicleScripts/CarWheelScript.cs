@@ -105,8 +105,12 @@ public class CarWheelScript : MonoBehaviour {
 		int[] tris = new int[Mathf.Max(0, n - 2) * 3];
 		for(int i = 0; i + 3 < n; i += 2){
 			int t = i * 3;
-			tris[t] = i; tris[t + 1] = i + 2; tris[t + 2] = i + 1;
-			tris[t + 3] = i + 1; tris[t + 4] = i + 2; tris[t + 5] = i + 3;
+			tris[t] = i;
+			tris[t + 1] = i + 2;
+			tris[t + 2] = i + 1;
+			tris[t + 3] = i + 1;
+			tris[t + 4] = i + 2;
+			tris[t + 5] = i + 3;
 		}
 		markMesh.vertices = markVerts.ToArray();
 		markMesh.colors = cols;
