@@ -58,7 +58,7 @@ public class GarageTests : GameTest
 		Assert.Equal("Congratulations!\nYou now own the Bike", Label(G + "PurchasePopup/Message"));
 		Assert.Equal(1310, Credits);
 		Assert.Equal(2, PlayerPrefs.GetInt("MultiPlayerVehicle"));
-		Assert.False(Shown(G + "UpgradesLocked"));
+		Assert.False(Shown(G + "UpgradesLocked") || Shown(G + "PadlockBG"));
 		Run("send Controller ClosePurchasePopup", "send Controller OnlineGarageLeft");
 		Assert.Equal("RWD Car", Label(G + "VehicleName/Label"));
 		Assert.Equal(0, PlayerPrefs.GetInt("MultiPlayerVehicle"));

@@ -148,7 +148,7 @@ public class RoundTests : GameTest
 	[InlineData("5 0", 10, "SilverTrophy", "Won 10 Credits")]	// tied second: both get silver
 	[InlineData("5 3", 5, "BronzeTrophy", "Won 5 Credits")]
 	[InlineData("5 3 2", 1, null, "Won 1 Credit")]
-	[InlineData("5 4 3 1", 2, null, "Won 1 Credit")]	// one credit for each player from fourth place down
+	[InlineData("5 4 3 1", 1, null, "Won 1 Credit")]	// one credit from fourth place down, paid once
 	public void CoinResults_PlacesTiesAndRewards(string others, int credits, string trophy, string won)
 	{
 		string[] scores = others.Split(' ');

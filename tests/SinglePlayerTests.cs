@@ -273,6 +273,7 @@ public class SinglePlayerTests : GameTest
 	public void J11_GameOver_OutOfFuel_FirstShowsPremiumPopup()
 	{
 		Play();
+		Assert.Equal("Fuel: 99.6", Hud("Fuel"));	// the engine burns fuel at idle too
 		Jump(0f);
 		VehicleParent car = Car;
 		Assert.True(car.score > 0f);
@@ -388,6 +389,10 @@ public class SinglePlayerTests : GameTest
 		Assert.True(Shown("MainMenu") && !Shown("InGame"));
 		Assert.Empty(Vehicles);
 		Assert.Equal(4, PlayerPrefs.GetInt("Bike"));
+
+		Run("send Controller ModeSelect", "send Controller MapSelect", "send Controller MapSelectRight", "send Controller VehicleSelect");
+		Run("send Controller StartGame", "wait 1", "send Controller Respawn", "wait 1");
+		Assert.False(ControlScript.challengeMode);	// Block Arena stays free roam
 	}
 
 	[Fact]

@@ -354,7 +354,7 @@ public class ControlScript : MonoBehaviour {
 			GameObject.FindGameObjectWithTag("NGUI").transform.Find("VehicleSelect").transform.Find("ModeHelpFree").gameObject.SetActive(true);
 			GameObject.FindGameObjectWithTag("NGUI").transform.Find("VehicleSelect").transform.Find("PremiumButton").gameObject.SetActive(true);
 			
-			challengeMode = true;
+			challengeMode = MapSelection.FOGArena == mapSelection;
 			if (!premiumVersion)
 			{
 				MoreGamers.Instance.banner(BannerSize.SmartBanner);
@@ -1433,6 +1433,7 @@ public class ControlScript : MonoBehaviour {
 			popupTitle.text = "Purchased!";
 			popupMessage.text = "Congratulations!\nYou now own the " + GetVehicleName();
 			GameObject.FindGameObjectWithTag("NGUI").transform.Find("OnlineGarage").transform.Find("UpgradesLocked").gameObject.SetActive(false);
+			GameObject.FindGameObjectWithTag("NGUI").transform.Find("OnlineGarage").transform.Find("PadlockBG").gameObject.SetActive(false);
 		}
 		
 		else

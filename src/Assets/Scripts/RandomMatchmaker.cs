@@ -1177,6 +1177,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 							creditsWon.text = "Won " + thirdPlaceReward + " Credits";
 						}
 					} else if (ScoreExtensions.GetScore(PhotonNetwork.player) < cacheBronze) {
+						i = playersSorted.Length;
 						CurrencyManager.Instance.Deposit(bonusPlaceReward);
 						creditsWon.text = "Won " + bonusPlaceReward + " Credit";
 					}

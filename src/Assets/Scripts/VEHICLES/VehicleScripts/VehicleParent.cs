@@ -164,7 +164,7 @@ public class VehicleParent : MonoBehaviour {
 			boost = Mathf.Min(1f, boost + 0.1f * dt);
 		}
 		if(ControlScript.challengeMode && canDrive){
-			fuel = Mathf.Max(0, fuel - g * fuelRate * dt);
+			fuel = Mathf.Max(0, fuel - Mathf.Lerp(0.2f, 1f, g) * fuelRate * dt);
 			survivalTime += dt;
 		}
 
