@@ -94,7 +94,14 @@ public class GameHost
 			case "ping": PhotonServer.ping = int.Parse(rest); break;
 			default: return "unknown command: " + words[0] + "\n";
 		}
+		int loads = Engine.loads;
 		Engine.Frame(FrameTime);
+		if (Engine.loads != loads)
+		{
+			// A level loaded at the end of that frame sets itself up in the next one (Start; ControlScript spawns the
+			// car in OnGUI) and Unity first draws it whole in the one after.
+			Wait(2 * FrameTime);
+		}
 		return string.Empty;
 	}
 

@@ -367,7 +367,9 @@ public class SinglePlayerTests : GameTest
 	public void J12_RetryAndMenu_RespawnSameVehicle_MenuRestartEscape()
 	{
 		Play(1);
-		Run("axis Gas 1", "wait 1", "send Controller Respawn", "axis Gas 0", "wait 1");
+		Run("axis Gas 1", "wait 1", "send Controller Respawn");
+		Assert.Contains("HUD/Health: Health: 100.0\n", GameHost.Show());	// drawn as soon as the reload is shown
+		Run("axis Gas 0", "wait 1");
 		VehicleParent car = Assert.Single(Vehicles);
 		Assert.Equal("Bike(Clone)", car.name);
 		Near(new Vector3(0f, 0.5f, 0f), car.transform.position);

@@ -21,6 +21,7 @@ namespace UnityEngine
 		static AsyncOperation pendingOp;
 		static double fixedAccum;
 		public static bool quitRequested;
+		public static int loads; // levels loaded so far (for the host)
 
 		public static void RegisterLevel(int index, Action build) => levels[index] = build;
 		public static void RegisterPrefab(string name, GameObject prefab)
@@ -164,7 +165,6 @@ namespace UnityEngine
 					if (mb.Running) Call(mb, method);
 				}
 		}
-		static void StartNew() { foreach (var mb in behaviours.ToArray()) if (mb.Running && !mb.started) StartScript(mb); }
 		static void StartScript(MonoBehaviour mb)
 		{
 			mb.started = true;
@@ -175,7 +175,7 @@ namespace UnityEngine
 		{
 			Time.BeginFrame(dt);
 			Input.NextFrame();
-			StartNew();
+			foreach (var mb in behaviours.ToArray()) if (mb.Running && !mb.started) StartScript(mb);
 			fixedAccum += Time.deltaTime;
 			while (Time.fixedDeltaTime > 0 && fixedAccum >= Time.fixedDeltaTime - 1e-6)
 			{
@@ -197,7 +197,7 @@ namespace UnityEngine
 						if (mb.Running && !c.done && c.steppedFrame != Time.frameCount && c.Ready) { c.Step(); again = true; }
 			}
 			// scripts enabled during Update start before their first LateUpdate, as in Unity
-			StartNew();
+			foreach (var mb in behaviours.ToArray()) if (mb.Running && !mb.started) StartScript(mb);
 			Each("LateUpdate", mb => mb.started);
 			Each("OnGUI", mb => mb.started);
 			var due = pendingDestroy.Where(p => p.at <= Time.time + 1e-5f).ToArray();
@@ -209,8 +209,7 @@ namespace UnityEngine
 				pendingLevel = null; pendingOp = null;
 				LoadLevel(level);
 				if (op != null) op.isDone = true;
-				// the new scene's scripts start before its first frame is drawn
-				StartNew();
+				loads++;
 			}
 		}
 
