@@ -164,7 +164,7 @@ public class GameHost
 		// A player who arrives has what every client of the game sets on joining (RandomMatchmaker.OnJoinedRoom),
 		// unless the command names other values.
 		Hashtable props = new Hashtable();
-		if (PhotonServer.Find(words[1]) == null)
+		if (!PhotonNetwork.playerList.Any(p => !p.isLocal && p.name == words[1]))
 		{
 			props["score"] = 0;
 			props["InfectedStatus"] = "Zombie";

@@ -211,11 +211,7 @@ public static class PhotonServer {
 	// When the master leaves, the remaining player with the lowest ID takes over; an empty room closes.
 	static void RemovePlayer(Room r, PhotonPlayer p) {
 		r.players.Remove(p);
-		if (r.players.Count == 0) {
-			rooms.Remove(r);
-			return;
-		}
-		if (r.master != p) return;
-		r.master = r.players.OrderBy(x => x.ID).First();
+		if (r.players.Count == 0) rooms.Remove(r);
+		else if (r.master == p) r.master = r.players.OrderBy(x => x.ID).First();
 	}
 }
