@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -14,6 +15,14 @@ public class GameHost
 	static readonly Type[] ButtonTargets = { typeof(ControlScript), typeof(CurrencyManager), typeof(RandomMatchmaker), typeof(CameraScript), typeof(PhotonController), typeof(UpdatesPopup), typeof(VehicleParent), typeof(UIInput) };
 	// The buttons' handlers that ControlScript and RandomMatchmaker keep private (their buttons send by SendMessage).
 	static readonly string[] PrivateHandlers = { "Respawn", "StartGame", "VehicleSelect", "VehicleSelectLeft", "VehicleSelectRight", "VehicleSelectBack", "ModeSelectMultiPlayerLocal", "ModeSelectMultiPlayerOnline", "ModeSelectBack", "LoginButton", "OnlineLobbyBack", "DisconnectedBack", "MoreGamesMainMenu", "MoreGamesGameOver", "IASMainMenu", "IASGameOver", "Settings", "GraphicsToggle", "SoundToggle", "Fire" };
+	// The messages whose buttons the game shows and hides, with those buttons under NGUI: a hidden button is not pressed.
+	static readonly Dictionary<string, string[]> ShownButtons = new Dictionary<string, string[]>
+	{
+		{ "ModeToggle", new[] { "VehicleSelect/ModeButton" } },
+		{ "VehicleSelectColour", new[] { "VehicleSelect/ColourButton", "OnlineGarage/ColourChange" } },
+		{ "BuyUpgrade", new[] { "OnlineGarage/TuningPopup", "OnlineGarage/AppearancePopup" } },
+		{ "BuyVehicle", new[] { "OnlineGarage/PadlockBG" } },
+	};
 	readonly string prefsPath;
 
 	public GameHost(string prefsPath)
@@ -77,6 +86,10 @@ public class GameHost
 				{
 					return "no button sends " + words[n] + "\n";
 				}
+				if (!ButtonShown(words[n]))
+				{
+					return "no shown button sends " + words[n] + "\n";
+				}
 				if (argument == null) target.SendMessage(words[n]); else target.SendMessage(words[n], argument);
 				break;
 			case "key": Input.Press(rest); break;
@@ -114,6 +127,18 @@ public class GameHost
 		return target.GetComponents<MonoBehaviour>().Where(c => ButtonTargets.Contains(c.GetType())).Any(c => c is UIInput
 			? method == "OnInput" && argument != null
 			: c.GetType().GetMethod(method, flags, null, parameters, null) != null);
+	}
+
+	// Whether a button that sends the message shows (it and every parent active), for the messages that ShownButtons holds.
+	static bool ButtonShown(string method)
+	{
+		string[] buttons;
+		if (!ShownButtons.TryGetValue(method, out buttons))
+		{
+			return true;
+		}
+		Transform ngui = GameObject.FindGameObjectWithTag("NGUI").transform;
+		return buttons.Select(path => ngui.Find(path)).Any(button => button && button.gameObject.activeInHierarchy);
 	}
 
 	// An object by path: its first part names a root object of the scene (active or not), the rest is found below it;

@@ -137,18 +137,25 @@ public class GarageTests : GameTest
 		Run("send Controller CloseAppearancePopup", "send Controller OnlineGarageRight", "send Controller OpenTuningPopup", "send Controller OpenAppearancePopup");
 		Assert.False(Shown(G + "TuningPopup"));
 		Assert.False(Shown(G + "AppearancePopup"));
+		Assert.Equal("no shown button sends BuyUpgrade\n", Run("send Controller BuyUpgrade TopSpeed"));
 	}
 
 	[Fact]
 	public void Colour_IsKeptPerVehicle()
 	{
+		string[] buyPaint = { "send Controller OpenAppearancePopup", "send Controller BuyUpgrade BasicPaint", "send Controller CloseAppearancePopup" };
 		Garage();
 		Run("send Controller OnlineGarageRight");
 		Bought("2000credits");
-		Run("send Controller BuyVehicle", "send Controller OnlineGarageLeft", "send Controller VehicleSelectColour");
+		Run("send Controller BuyVehicle", "send Controller ClosePurchasePopup", "send Controller OnlineGarageLeft");
+		Assert.Equal("no shown button sends VehicleSelectColour\n", Run("send Controller VehicleSelectColour"));
+		Assert.False(PlayerPrefs.HasKey("RWDCarColour"));
+		Run(buyPaint);
+		Run("send Controller VehicleSelectColour");
 		Assert.Equal("Black", PlayerPrefs.GetString("RWDCarColour"));
 		Run("send Controller OnlineGarageRight");
 		Assert.Equal(Color.white, GarageCar().transform.Find("Renderer").renderer.material.color);
+		Run(buyPaint);
 		Run("send Controller VehicleSelectColour", "send Controller VehicleSelectColour", "send Controller OnlineGarageLeft");
 		Assert.Equal("Blue", PlayerPrefs.GetString("BikeColour"));
 		Assert.Equal(Color.black, GarageCar().transform.Find("Renderer").renderer.material.color);
@@ -257,7 +264,7 @@ public class GarageTests : GameTest
 		Garage();
 		Assert.Equal("no button sends UnlockAll\nno button sends Deposit\nno button sends Withdraw\nno button sends BuyVehicle\nno button sends videoCallback\n",
 			Run("send CurrencyManager UnlockAll", "send CurrencyManager Deposit 5000", "send CurrencyManager Withdraw -1000", "send Controller BuyVehicle Sports Car", "send Controller videoCallback Finished"));
-		Run("send Controller BuyVehicle");
+		Assert.Equal("no shown button sends BuyVehicle\n", Run("send Controller BuyVehicle"));
 		Assert.Equal(10, Credits);
 		Assert.Equal("false", PlayerPrefs.GetString("UnlockedAll"));
 		Assert.DoesNotContain("Failed to call function", Log);

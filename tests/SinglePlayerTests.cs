@@ -42,17 +42,18 @@ public class SinglePlayerTests : GameTest
 		host.Wait(n * GameHost.FrameTime);
 	}
 
-	// Mode select, the classic map, vehicle select, `right` steps, the mode toggle when asked, StartGame.
-	void Play(int right = 0, bool freeRoam = false)
+	// Mode select, the classic map (or Block Arena, free roam only), vehicle select, `right` steps, StartGame.
+	void Play(int right = 0, bool blockArena = false)
 	{
-		Run("send Controller ModeSelect", "send Controller MapSelect", "send Controller VehicleSelect");
+		Run("send Controller ModeSelect", "send Controller MapSelect");
+		if (blockArena)
+		{
+			Run("send Controller MapSelectRight");
+		}
+		Run("send Controller VehicleSelect");
 		for (int i = 0; i < right; i++)
 		{
 			Run("send Controller VehicleSelectRight");
-		}
-		if (freeRoam)
-		{
-			Run("send Controller ModeToggle");
 		}
 		Run("send Controller StartGame", "wait 1");
 	}
@@ -106,9 +107,12 @@ public class SinglePlayerTests : GameTest
 	[Fact]
 	public void J08_VehicleSelect_WalksWrapsColoursAndBack()
 	{
-		Run("send Controller ModeSelect", "send Controller MapSelect", "send Controller VehicleSelect", "send Controller VehicleSelectColour");
+		Run("send Controller ModeSelect", "send Controller MapSelect", "send Controller VehicleSelect");
 		Assert.Equal("Highscore Enabled", Label("VehicleSelect/ModeHelp/Label"));
 		Assert.True(ControlScript.challengeMode && Shown("VehicleSelect/ModeButtonFree"));
+		// The free version hides the mode and colour buttons: challenge mode and white paint only.
+		Assert.Equal("no shown button sends ModeToggle\nno shown button sends VehicleSelectColour\n", Run("send Controller ModeToggle", "send Controller VehicleSelectColour"));
+		Assert.True(ControlScript.challengeMode);
 		for (int i = 0; i <= Names.Length; i++)
 		{
 			int k = i % Names.Length;
@@ -116,17 +120,12 @@ public class SinglePlayerTests : GameTest
 			VehicleParent preview = Assert.Single(Vehicles);
 			Assert.Equal(ControlScript.Instance.vehicles[Levels.Ids[k]].name + "(Clone)", preview.name);
 			Near(ControlScript.Instance.spawnPointVS, preview.transform.position);
-			Assert.Equal(Color.black, Paint(preview.gameObject));
+			Assert.Equal(Color.white, Paint(preview.gameObject));
 			Run("send Controller VehicleSelectRight");
 		}
 		Run("send Controller VehicleSelectLeft", "send Controller VehicleSelectLeft");
 		Assert.Equal("Sports Car", Label("VehicleSelect/VehicleName/Label"));
 		Assert.Equal("SportsCar(Clone)", Assert.Single(Vehicles).name);
-		Run("send Controller ModeToggle");
-		Assert.Equal("Free-roam Mode", Label("VehicleSelect/ModeButton/Label"));
-		Assert.Equal("Highscore Disabled", Label("VehicleSelect/ModeHelp/Label"));
-		Run("send Controller ModeToggle");
-		Assert.Equal("Challenge Mode", Label("VehicleSelect/ModeButton/Label"));
 		Run("send Controller VehicleSelectBack");
 		Assert.Empty(Vehicles);
 		Assert.True(Shown("MapSelect") && !Shown("VehicleSelect"));
@@ -135,18 +134,17 @@ public class SinglePlayerTests : GameTest
 	[Fact]
 	public void J09_Play_TankInFreeRoamSpawnsAtTheSpawn()
 	{
-		Play(6, freeRoam: true);
+		Play(6, blockArena: true);
 		Assert.True(Shown("InGame") && !Shown("VehicleSelect"));
 		VehicleParent car = Assert.Single(Vehicles);
 		Assert.Equal("Tank(Clone)", car.name);
-		Near(new Vector3(0f, 7f, 0f), ControlScript.spawnPoint);
-		Near(new Vector3(0f, 0.5f, 0f), car.transform.position);
+		Near(new Vector3(130f, 7f, 700f), ControlScript.spawnPoint);
+		Near(new Vector3(130f, 0.5f, 700f), car.transform.position);
 		Assert.Equal(1, PlayerPrefs.GetInt("Tank"));
 		Assert.Same(car.transform, ControlScript.camScript.target);
 		Assert.Same(car.transform, GameObject.Find("HUD").GetComponent<HUDScript>().target);
 		Assert.Same(car.transform, ControlScript.jumpScript.target);
 		Assert.True(Shown("InGame/FireButton") && Shown("InGame/TankTutorial"));
-		Assert.False(Map("StandardPickups").gameObject.activeSelf);
 	}
 
 	[Fact]
