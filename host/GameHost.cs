@@ -137,8 +137,7 @@ public class GameHost
 		{
 			return true;
 		}
-		Transform ngui = GameObject.FindGameObjectWithTag("NGUI").transform;
-		return buttons.Select(path => ngui.Find(path)).Any(button => button && button.gameObject.activeInHierarchy);
+		return buttons.Select(path => Lookup("NGUI/" + path)).Any(button => button && button.activeInHierarchy);
 	}
 
 	// An object by path: its first part names a root object of the scene (active or not), the rest is found below it;
