@@ -116,7 +116,7 @@ public class RoundTests : GameTest
 		Assert.False(Shown("Results/SilverTrophy") || Shown("Results/BronzeTrophy") || Shown("Results/ZombiesResultLabel"));
 		Assert.Equal("Won 15 Credits", Label("Results/CreditsWon"));
 		Assert.Equal("You scored: 6", Label("Results/MyScore"));
-		Assert.Equal("Your highscore: 0", Label("Results/Highscore"));	// read before this round's best is saved
+		Assert.Equal("Your highscore: 6", Label("Results/Highscore"));
 		Assert.Equal("Top 2 Players:\n6 - Bob\n0 - Ann", Label("Results/PlayerList"));
 		Assert.Equal(new[] { 1, 6, 25 }, new[] { Pref("CoinWins"), Pref("CoinBest"), Pref("PlayerCurrency") });
 		Run("wait 10");
@@ -144,7 +144,7 @@ public class RoundTests : GameTest
 
 	// Results as the code ranks them: this client joins last with no coins; the others' clients set their scores.
 	[Theory]
-	[InlineData("0", 0, null, null)]	// tied first but listed after the first: no prize at all
+	[InlineData("0", 15, "GoldTrophy", "Won 15 Credits")]	// tied first but listed after the first: gold too
 	[InlineData("5 0", 10, "SilverTrophy", "Won 10 Credits")]	// tied second: both get silver
 	[InlineData("5 3", 5, "BronzeTrophy", "Won 5 Credits")]
 	[InlineData("5 3 2", 1, null, "Won 1 Credit")]
@@ -171,7 +171,7 @@ public class RoundTests : GameTest
 			Assert.Equal(won, Label("Results/CreditsWon"));
 		}
 		Assert.Equal(10 + credits, Pref("PlayerCurrency"));
-		Assert.Equal(0, Pref("CoinWins"));
+		Assert.Equal(trophy == "GoldTrophy" ? 1 : 0, Pref("CoinWins"));
 		string[] top = scores.Select((s, i) => s + " - Player " + (i + 1)).Concat(new[] { "0 - Bob" }).Take(4).ToArray();
 		Assert.Equal("Top " + top.Length + " Players:\n" + string.Join("\n", top), Label("Results/PlayerList"));
 	}

@@ -422,10 +422,20 @@ public class SinglePlayerTests : GameTest
 		bullet = (EvtenoBullet)UnityEngine.Object.FindObjectOfType(typeof(EvtenoBullet));
 		float z = bullet.transform.position.z;
 		Run("wait 1");
-		Assert.True(bullet.transform.position.z > z + 100f);
+		float flown = bullet.transform.position.z - z;
+		Assert.True(flown > 100f);
 		Run("wait 1.05");
 		Assert.False(bullet);
 		Assert.Null(GameObject.Find("Explosion(Clone)"));
+
+		Run("send Controller Fire");	// at 30 frames a second it flies as far in a second
+		bullet = (EvtenoBullet)UnityEngine.Object.FindObjectOfType(typeof(EvtenoBullet));
+		z = bullet.transform.position.z;
+		for (int i = 0; i < 30; i++)
+		{
+			Engine.Frame(1f / 30f);
+		}
+		Assert.InRange(bullet.transform.position.z - z, flown - 2f, flown + 2f);
 	}
 
 	[Fact]

@@ -2300,6 +2300,7 @@ public class ControlScript : MonoBehaviour {
 		UILabel statsLabel1 = GameObject.FindGameObjectWithTag("NGUI").transform.Find("Stats").transform.Find("StatsLabel1").GetComponent<UILabel>();
 		
 		int highestUsed = PlayerPrefs.GetInt("RWDCar");
+		statsLabel1.text = "Favourite Vehicle:\nRWD Car";
 		
 		if (PlayerPrefs.GetInt("Bike") > highestUsed)
 		{

@@ -1148,7 +1148,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			for (int i = 0; i < playersSorted.Length; i++) {//Checks if you are in the top 3 players
 				if (i == 0) {
 					cacheScore = ScoreExtensions.GetScore(playersSorted[i]);
-					if (playersSorted[0].ID == PhotonNetwork.player.ID) {
+					if (ScoreExtensions.GetScore(PhotonNetwork.player) == cacheScore) {
 						if (gameMode == coinMode) {
 							PlayerPrefs.SetInt("CoinWins", PlayerPrefs.GetInt("CoinWins") + 1);
 						}
@@ -1187,7 +1187,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			UILabel highScoreLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("Results").transform.Find("Highscore").gameObject.GetComponent<UILabel>();
 			myScoreLabel.text = "You scored: " + ScoreExtensions.GetScore(PhotonNetwork.player);
 			if (gameMode == coinMode) {
-				highScoreLabel.text = "Your highscore: " + PlayerPrefs.GetInt("CoinBest");
+				highScoreLabel.text = "Your highscore: " + Mathf.Max(PlayerPrefs.GetInt("CoinBest"), ScoreExtensions.GetScore(PhotonNetwork.player));
 			}
 			int displayRanking = playersSorted.Length;
 			if (displayRanking > 4) {

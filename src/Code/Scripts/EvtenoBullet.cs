@@ -24,7 +24,7 @@ public class EvtenoBullet : MonoBehaviour {
 	
 		oldPosition = transform.position; // Keep old position
 		
-		transform.Translate(Vector3.forward * (Time.deltaTime + 1.5f)); // Move forward
+		transform.Translate(Vector3.forward * (Time.deltaTime * 90f)); // Move forward 90 units a second (1.5 a frame at 60 fps)
 		
 		
 		if(lifeTimer < lifeTimerMax){

@@ -230,7 +230,7 @@ public class HUDScript : MonoBehaviour
         }
 
         initialBoostColor = boostMat.GetColor("_Color");
-        if (targetScript.boostType == 1 || targetScript.boostType == 3)
+        if (targetScript && (targetScript.boostType == 1 || targetScript.boostType == 3))
         {
             tempBoostMat = new Material(boostMeter.renderer.material);
             tempBoostMeter.renderer.material = tempBoostMat;
