@@ -309,7 +309,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 
 		//Sets initial player score
 		playerCoins = 0;
-		ScoreExtensions.SetScore(PhotonNetwork.player, 0);
+		PhotonNetwork.player.SetScore(0);
 		hostZombie = false;
 		taggedZombie = false;
 		zombiesWin = false;
@@ -372,7 +372,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				Debug.Log("Going to Free Roam");
 				gameMode = freeRoamMode;
 				playerCoins = 0;
-				ScoreExtensions.SetScore(PhotonNetwork.player, 0);
+				PhotonNetwork.player.SetScore(0);
 				hostZombie = false;
 				taggedZombie = false;
 				ExitGames.Client.Photon.Hashtable playerInfectionStatus = new ExitGames.Client.Photon.Hashtable();//Photon Hashtable is same as normal hashtable, but networkable
@@ -1127,7 +1127,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 					Debug.Log("First run: " + playersSorted[0].name);
 				} else {
 					for (int i2 = 0; i2 <= i1; i2++) {
-						if (ScoreExtensions.GetScore(players[i]) > ScoreExtensions.GetScore(playersSorted[i2])) {
+						if (players[i].GetScore() > playersSorted[i2].GetScore()) {
 							Array.Copy(playersSorted, playersTemp, PhotonNetwork.playerList.Length);
 							playersSorted[i2] = players[i];
 							for (int i3 = i2; i3 <= i1; i3++) {
@@ -1147,8 +1147,8 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			float cacheBronze = -1.0f;
 			for (int i = 0; i < playersSorted.Length; i++) {//Checks if you are in the top 3 players
 				if (i == 0) {
-					cacheScore = ScoreExtensions.GetScore(playersSorted[i]);
-					if (ScoreExtensions.GetScore(PhotonNetwork.player) == cacheScore) {
+					cacheScore = playersSorted[i].GetScore();
+					if (PhotonNetwork.player.GetScore() == cacheScore) {
 						if (gameMode == coinMode) {
 							PlayerPrefs.SetInt("CoinWins", PlayerPrefs.GetInt("CoinWins") + 1);
 						}
@@ -1158,25 +1158,25 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 						creditsWon.text = "Won " + firstPlaceReward + " Credits";
 					}
 				} else if (i > 0) {
-					if (ScoreExtensions.GetScore(playersSorted[i]) == cacheScore || ScoreExtensions.GetScore(playersSorted[i]) == cacheSilver) {
+					if (playersSorted[i].GetScore() == cacheScore || playersSorted[i].GetScore() == cacheSilver) {
 						continue;
-					} else if (ScoreExtensions.GetScore(playersSorted[i]) < cacheScore && ScoreExtensions.GetScore(playersSorted[i]) > cacheSilver) {
-						cacheSilver = ScoreExtensions.GetScore(playersSorted[i]);
-						if (ScoreExtensions.GetScore(PhotonNetwork.player) == cacheSilver) {
+					} else if (playersSorted[i].GetScore() < cacheScore && playersSorted[i].GetScore() > cacheSilver) {
+						cacheSilver = playersSorted[i].GetScore();
+						if (PhotonNetwork.player.GetScore() == cacheSilver) {
 							GameObject.FindGameObjectWithTag("NGUI").transform.Find("Results").transform.Find("SilverTrophy").gameObject.SetActive(true);
 							i = playersSorted.Length;
 							CurrencyManager.Instance.Deposit(secondPlaceReward);
 							creditsWon.text = "Won " + secondPlaceReward + " Credits";
 						}
-					} else if (ScoreExtensions.GetScore(playersSorted[i]) < cacheSilver && ScoreExtensions.GetScore(playersSorted[i]) > cacheBronze) {
-						cacheBronze = ScoreExtensions.GetScore(playersSorted[i]);
-						if (ScoreExtensions.GetScore(PhotonNetwork.player) == cacheBronze) {
+					} else if (playersSorted[i].GetScore() < cacheSilver && playersSorted[i].GetScore() > cacheBronze) {
+						cacheBronze = playersSorted[i].GetScore();
+						if (PhotonNetwork.player.GetScore() == cacheBronze) {
 							GameObject.FindGameObjectWithTag("NGUI").transform.Find("Results").transform.Find("BronzeTrophy").gameObject.SetActive(true);
 							i = playersSorted.Length;
 							CurrencyManager.Instance.Deposit(thirdPlaceReward);
 							creditsWon.text = "Won " + thirdPlaceReward + " Credits";
 						}
-					} else if (ScoreExtensions.GetScore(PhotonNetwork.player) < cacheBronze) {
+					} else if (PhotonNetwork.player.GetScore() < cacheBronze) {
 						i = playersSorted.Length;
 						CurrencyManager.Instance.Deposit(bonusPlaceReward);
 						creditsWon.text = "Won " + bonusPlaceReward + " Credit";
@@ -1185,9 +1185,9 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			}
 			UILabel myScoreLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("Results").transform.Find("MyScore").gameObject.GetComponent<UILabel>();
 			UILabel highScoreLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("Results").transform.Find("Highscore").gameObject.GetComponent<UILabel>();
-			myScoreLabel.text = "You scored: " + ScoreExtensions.GetScore(PhotonNetwork.player);
+			myScoreLabel.text = "You scored: " + PhotonNetwork.player.GetScore();
 			if (gameMode == coinMode) {
-				highScoreLabel.text = "Your highscore: " + Mathf.Max(PlayerPrefs.GetInt("CoinBest"), ScoreExtensions.GetScore(PhotonNetwork.player));
+				highScoreLabel.text = "Your highscore: " + Mathf.Max(PlayerPrefs.GetInt("CoinBest"), PhotonNetwork.player.GetScore());
 			}
 			int displayRanking = playersSorted.Length;
 			if (displayRanking > 4) {
@@ -1196,9 +1196,9 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			playerText.text = "Top " +  displayRanking + " Players:";
 			for (int i = 0; i < displayRanking; i++) {
 				if (playersSorted[i].name == string.Empty) {
-					playerText.text = playerText.text + "\n" + ScoreExtensions.GetScore(playersSorted[i]) + " - Guest" + i;
+					playerText.text = playerText.text + "\n" + playersSorted[i].GetScore() + " - Guest" + i;
 				} else {
-					playerText.text = playerText.text + "\n" + ScoreExtensions.GetScore(playersSorted[i]) + " - " + playersSorted[i].name;
+					playerText.text = playerText.text + "\n" + playersSorted[i].GetScore() + " - " + playersSorted[i].name;
 				}
 			}
 
@@ -1269,8 +1269,8 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			myScoreLabel.text = "Survivor Wins: " + PlayerPrefs.GetInt("InfectionSurvivorWins");
 			highScoreLabel.text = "Zombie Wins: " + PlayerPrefs.GetInt("InfectionZombieWins");
 		}
-		if (gameMode == coinMode && ScoreExtensions.GetScore(PhotonNetwork.player) > PlayerPrefs.GetInt("CoinBest")) {
-			PlayerPrefs.SetInt("CoinBest", ScoreExtensions.GetScore(PhotonNetwork.player));
+		if (gameMode == coinMode && PhotonNetwork.player.GetScore() > PlayerPrefs.GetInt("CoinBest")) {
+			PlayerPrefs.SetInt("CoinBest", PhotonNetwork.player.GetScore());
 		}
 	}
 
@@ -1345,7 +1345,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 		countdownText.color = Color.yellow;
 		startingInText.text = "Starting in...";
 		playerCoins = 0;
-		ScoreExtensions.SetScore(PhotonNetwork.player, 0);
+		PhotonNetwork.player.SetScore(0);
 		taggedZombie = false;
 		SetModeTip(nextMode);
 		repairTires = true;
@@ -1395,7 +1395,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 		countdownText.color = Color.yellow;
 		startingInText.text = "Starting in...";
 		playerCoins = 0;
-		ScoreExtensions.SetScore(PhotonNetwork.player, 0);
+		PhotonNetwork.player.SetScore(0);
 		taggedZombie = false;
 		SetModeTip(nextGameMode);
 		repairTires = true;
@@ -1416,7 +1416,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 
 	private void SetupCoinMode() {
 		playerCoins = 0;
-		ScoreExtensions.SetScore(PhotonNetwork.player, 0);
+		PhotonNetwork.player.SetScore(0);
 		if (gameMap == MapSelection.FOGArena) {
 			spawningCoins = 54;
 		} else if (gameMap == MapSelection.BlockFort) {
@@ -1520,7 +1520,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 		} else if (coinType == "Bronze") {
 			playerCoins += 1;
 		}
-		ScoreExtensions.SetScore(PhotonNetwork.player, playerCoins);
+		PhotonNetwork.player.SetScore(playerCoins);
 	}
 
 	public void ReplaceCoin(string replaceType) {
