@@ -240,9 +240,9 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 
 	public void OnPhotonCreateRoomFailed(object[] codeAndMsg) {
 		Debug.Log("Failed to create room. Error code: " + codeAndMsg[0]);
-		Debug.Log("Failed to create room. " + (string)codeAndMsg[1]);
+		Debug.Log("Failed to create room. " + codeAndMsg[1]);
 		Debug.Log("Error object: " + codeAndMsg[0].GetType());
-		if ((short)codeAndMsg[0] == (short)ErrorCode.GameIdAlreadyExists && createRoomFail < 5) {
+		if ((short)codeAndMsg[0] == ErrorCode.GameIdAlreadyExists && createRoomFail < 5) {
 			PhotonNetwork.CreateRoom(PhotonNetwork.playerName+"'s game"+UnityEngine.Random.Range(0,10000), roomOptions, TypedLobby.Default);
 			createRoomFail++;
 		} else {
@@ -250,7 +250,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			UILabel errorCode = GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").transform.Find("ErrorCode").gameObject.GetComponent<UILabel>();
 			UILabel errorMessage = GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").transform.Find("ErrorMessage").gameObject.GetComponent<UILabel>();
 			errorCode.text = "Error: " + codeAndMsg[0];
-			errorMessage.text = "Failed to create room. " + (string)codeAndMsg[1];
+			errorMessage.text = "Failed to create room. " + codeAndMsg[1];
 			GameObject.FindGameObjectWithTag("NGUI").transform.Find("Loading").gameObject.SetActive(false);
 			GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").gameObject.SetActive(true);
 		}
@@ -258,12 +258,12 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 
 	public void OnPhotonJoinRoomFailed(object[] codeAndMsg) {
 		Debug.Log("Failed to join room. Error code: " + codeAndMsg[0]);
-		Debug.Log("Failed to join room. " + (string)codeAndMsg[1]);
+		Debug.Log("Failed to join room. " + codeAndMsg[1]);
 		loadingTimeout = -1.0f;
 		UILabel errorCode = GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").transform.Find("ErrorCode").gameObject.GetComponent<UILabel>();
 		UILabel errorMessage = GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").transform.Find("ErrorMessage").gameObject.GetComponent<UILabel>();
 		errorCode.text = "Error: " + codeAndMsg[0];
-		errorMessage.text = "Failed to join room. " + (string)codeAndMsg[1];
+		errorMessage.text = "Failed to join room. " + codeAndMsg[1];
 		GameObject.FindGameObjectWithTag("NGUI").transform.Find("Loading").gameObject.SetActive(false);
 		GameObject.FindGameObjectWithTag("NGUI").transform.Find("ErrorPopup").gameObject.SetActive(true);
 	}
@@ -450,7 +450,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				Debug.Log("Refresh: Games Running - " + PhotonNetwork.countOfRooms);
 				lobbyRefreshTimer = lobbyRefreshReset;
 				foreach(GameObject gameButton in GameObject.FindGameObjectsWithTag("JoinGameButton")) {
-					Destroy(gameButton as UnityEngine.Object);
+					Destroy(gameButton);
 				}
 				UIGrid gameButtonGrid = GameObject.FindGameObjectWithTag("UIGrid").GetComponent<UIGrid>();
 
@@ -753,9 +753,9 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 	public Vector3 RandomCoinPos() {
 		Vector3 targetPos = new Vector3(0.0f, 0.0f, 0.0f);
 		if (gameMap == MapSelection.FOGArena) {
-			targetPos = new Vector3((float)UnityEngine.Random.Range(-1120, 700), (float)UnityEngine.Random.Range(20, 175), (float)UnityEngine.Random.Range(-620, 290));
+			targetPos = new Vector3(UnityEngine.Random.Range(-1120, 700), UnityEngine.Random.Range(20, 175), UnityEngine.Random.Range(-620, 290));
 		} else if (gameMap == MapSelection.BlockFort) {
-			targetPos = new Vector3((float)UnityEngine.Random.Range(-50, 290), (float)UnityEngine.Random.Range(35, 75), (float)UnityEngine.Random.Range(515, 875));
+			targetPos = new Vector3(UnityEngine.Random.Range(-50, 290), UnityEngine.Random.Range(35, 75), UnityEngine.Random.Range(515, 875));
 		}
 		return targetPos;
 	}
@@ -1379,10 +1379,10 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				gameMap = nextMap;
 				if (gameMap == MapSelection.FOGArena) {
 					ControlScript.Instance.ClassicMap.SetActive(true);
-					playerCont.transform.position = new Vector3((float)UnityEngine.Random.Range(-10, 10), 7.0f, (float)UnityEngine.Random.Range(-10, 10));
+					playerCont.transform.position = new Vector3(UnityEngine.Random.Range(-10, 10), 7.0f, UnityEngine.Random.Range(-10, 10));
 				} else if (gameMap == MapSelection.BlockFort) {
 					ControlScript.Instance.BlockMap.SetActive(true);
-					playerCont.transform.position = new Vector3((float)UnityEngine.Random.Range(120, 140), 7.0f, (float)UnityEngine.Random.Range(690, 710));
+					playerCont.transform.position = new Vector3(UnityEngine.Random.Range(120, 140), 7.0f, UnityEngine.Random.Range(690, 710));
 				}
 			}
 		}
@@ -1527,9 +1527,9 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 		GameObject coin;
 		Vector3 targetPos = new Vector3(0.0f, 0.0f, 0.0f);
 		if (gameMap == MapSelection.FOGArena) {
-			targetPos = new Vector3((float)UnityEngine.Random.Range(-1120, 700), (float)UnityEngine.Random.Range(20, 175), (float)UnityEngine.Random.Range(-620, 290));
+			targetPos = new Vector3(UnityEngine.Random.Range(-1120, 700), UnityEngine.Random.Range(20, 175), UnityEngine.Random.Range(-620, 290));
 		} else if (gameMap == MapSelection.BlockFort) {
-			targetPos = new Vector3((float)UnityEngine.Random.Range(-50, 290), (float)UnityEngine.Random.Range(35, 75), (float)UnityEngine.Random.Range(515, 875));
+			targetPos = new Vector3(UnityEngine.Random.Range(-50, 290), UnityEngine.Random.Range(35, 75), UnityEngine.Random.Range(515, 875));
 		}
 		if (replaceType == "Gold") {
 			coin = PhotonNetwork.InstantiateSceneObject("GoldCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
