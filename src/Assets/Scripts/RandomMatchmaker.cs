@@ -381,7 +381,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				RemoveZombieEffects();
 				nextGameModeTimer = 0.0f;
 				nextGameMode = freeRoamMode;
-				modeText.text = "Game Mode: " + "FreeRoam";
+				modeText.text = "Game Mode: " + freeRoamMode;
 				pControl.SetGameMode(gameMode);
 				goLabel.gameObject.SetActive(false);
 				repairTires = true;
@@ -636,14 +636,13 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 					coinTimer -= Time.deltaTime;
 				} else {
 					coinTimer = 5.0f;
-					GameObject coin;
 					for (int i=0; i < 3; i++) {
-						coin = PhotonNetwork.InstantiateSceneObject("BronzeCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
+						PhotonNetwork.InstantiateSceneObject("BronzeCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
 					}
 					for (int i=0; i < 2; i++) {
-						coin = PhotonNetwork.InstantiateSceneObject("SilverCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
+						PhotonNetwork.InstantiateSceneObject("SilverCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
 					}
-					coin = PhotonNetwork.InstantiateSceneObject("GoldCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
+					PhotonNetwork.InstantiateSceneObject("GoldCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
 					spawningCoins -= 6;
 					ScenePhotonView.RPC("UpdateSpawningCoins", PhotonTargets.All, spawningCoins);
 				}
@@ -1112,8 +1111,6 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			GameObject.FindGameObjectWithTag("NGUI").transform.Find("Results").transform.Find("ZombiesResultLabel").gameObject.SetActive(true);
 		}
 		if (gameMode == coinMode) {
-			int[] winners = new int[2];
-			string[] winNames = new string[2] {string.Empty, string.Empty};
 			PhotonPlayer[] players = new PhotonPlayer[PhotonNetwork.playerList.Length];
 			Array.Copy(PhotonNetwork.playerList, players, PhotonNetwork.playerList.Length);
 			PhotonPlayer[] playersSorted = new PhotonPlayer[PhotonNetwork.playerList.Length];
@@ -1209,11 +1206,8 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			UILabel myScoreLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("Results").transform.Find("MyScore").gameObject.GetComponent<UILabel>();
 			UILabel highScoreLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("Results").transform.Find("Highscore").gameObject.GetComponent<UILabel>();
 			UILabel zombieDetailResultsLabel = GameObject.FindGameObjectWithTag("NGUI").transform.Find("Results").transform.Find("ZombiesResultLabel").transform.Find("Detail").gameObject.GetComponent<UILabel>();
-			PhotonPlayer[] players = new PhotonPlayer[PhotonNetwork.playerList.Length];
-			Array.Copy(PhotonNetwork.playerList, players, PhotonNetwork.playerList.Length);
 			PhotonPlayer[] displayPlayers = new PhotonPlayer[PhotonNetwork.playerList.Length];
-			Array.Copy(players, displayPlayers, PhotonNetwork.playerList.Length);
-			int displayRanking = displayPlayers.Length;
+			Array.Copy(PhotonNetwork.playerList, displayPlayers, PhotonNetwork.playerList.Length);
 			if (zombiesWin) {
 				Debug.Log("Zombies Win!");
 				zombieResultsLabel.text = "Zombies\nWin!";
@@ -1524,7 +1518,6 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 	}
 
 	public void ReplaceCoin(string replaceType) {
-		GameObject coin;
 		Vector3 targetPos = new Vector3(0.0f, 0.0f, 0.0f);
 		if (gameMap == MapSelection.FOGArena) {
 			targetPos = new Vector3(UnityEngine.Random.Range(-1120, 700), UnityEngine.Random.Range(20, 175), UnityEngine.Random.Range(-620, 290));
@@ -1532,11 +1525,11 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 			targetPos = new Vector3(UnityEngine.Random.Range(-50, 290), UnityEngine.Random.Range(35, 75), UnityEngine.Random.Range(515, 875));
 		}
 		if (replaceType == "Gold") {
-			coin = PhotonNetwork.InstantiateSceneObject("GoldCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
+			PhotonNetwork.InstantiateSceneObject("GoldCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
 		} else if (replaceType == "Silver") {
-			coin = PhotonNetwork.InstantiateSceneObject("SilverCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
+			PhotonNetwork.InstantiateSceneObject("SilverCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
 		} else if (replaceType == "Bronze") {
-			coin = PhotonNetwork.InstantiateSceneObject("BronzeCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
+			PhotonNetwork.InstantiateSceneObject("BronzeCoin", RandomCoinPos(), Quaternion.Euler(90.0f, 0.0f, 0.0f), 0, null);
 		}
 	}
 

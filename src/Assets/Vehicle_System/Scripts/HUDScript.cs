@@ -260,7 +260,6 @@ public class HUDScript : MonoBehaviour
 		if (!frameSkip)
         {
             float sR = Mathf.Clamp(1920f / Screen.width, 1f, 2f);
-            float sU = Mathf.Clamp(1080f / Screen.height, 1f, 2f);
 
             stuntTimer = Mathf.Max(0f, stuntTimer - 0.02f * ControlScript.delta);
             wasStunting = stunting;

@@ -29,7 +29,6 @@ public class TireMarkScript : MonoBehaviour {
 	
 		if(timer <= 0){
 			alph = 0;
-			col = new Color[meshFil.mesh.colors.Length];
 			col = meshFil.mesh.colors;
 			for (int a=0; a<col.Length; a++) {
 				col[a].a -= Mathf.Max(0.002f, 0.001f*delta);
