@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// J24–J27: the online garage, tuning and paint, the store and credits, with the economy rules they rest on.
+// The online garage, tuning and paint, the store and credits, with the economy rules they rest on.
 public class GarageTests : GameTest
 {
 	const string G = "OnlineGarage/", Tuning = "OnlineGarage/TuningPopup/UpgradeList/Scroll View/", Paint = "OnlineGarage/AppearancePopup/UpgradeList/Scroll View/BasicPaint/", Store = "IAPStore/StoreList/Scroll View/";
@@ -25,7 +25,7 @@ public class GarageTests : GameTest
 	static bool Enabled(string path) { return UI(path).GetComponent<UIButton>().isEnabled; }
 
 	[Fact]
-	public void J24_Garage_BrowseBuyAndBack()
+	public void Garage_BrowseBuyAndBack()
 	{
 		Garage();
 		Assert.False(Shown("OnlineLobby"));
@@ -85,7 +85,7 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
-	public void J25_TuningAndPaint_LevelsUpToTopThenColourCycle()
+	public void TuningAndPaint_LevelsUpToTopThenColourCycle()
 	{
 		Garage();
 		Bought("5000credits");
@@ -162,7 +162,7 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
-	public void J26_Store_PricesFailedPurchaseCompletedPackAndVideo()
+	public void Store_PricesFailedPurchaseCompletedPackAndVideo()
 	{
 		Garage();
 		Run("send Controller OpenTuningPopup", "send Controller OpenIAPStore");
@@ -245,7 +245,7 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
-	public void J27_Credits_DepositAndWithdrawKeepLedgerAndLabels()
+	public void Credits_DepositAndWithdrawKeepLedgerAndLabels()
 	{
 		Garage();
 		CreditsEverywhere(10);

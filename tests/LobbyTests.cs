@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J15–J18: connecting, logging in, the daily bonus, the lobby's rooms and the start of a session in a room.
+// Connecting, logging in, the daily bonus, the lobby's rooms and the start of a session in a room.
 public class LobbyTests : GameTest
 {
 	// A player whose last login was daysAgo days ago, with that many days in the chain.
@@ -42,7 +42,7 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
-	public void J15_ConnectAndLogIn_OpensLobby()
+	public void ConnectAndLogIn_OpensLobby()
 	{
 		Run("send Controller ModeSelect", "wait 0.5");
 		Assert.Equal("connected: eu", Label("ModeSelect/ServerStatus/Label"));
@@ -94,7 +94,7 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
-	public void J16_DailyBonus_FirstLoginPays10_ThenUpdatesPopupOncePerVersion()
+	public void DailyBonus_FirstLoginPays10_ThenUpdatesPopupOncePerVersion()
 	{
 		Login("Bob");
 		Assert.True(Shown("DailyLoginPopup"));
@@ -162,7 +162,7 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
-	public void J17_Rooms_LobbyListsOpenRooms_NewGameCreatesOwnRoom()
+	public void Rooms_LobbyListsOpenRooms_NewGameCreatesOwnRoom()
 	{
 		Run("room Ann's game 2", "room Full house 6");
 		Login("Bob");
@@ -275,7 +275,7 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
-	public void J18_InARoom_StartsMultiplayer_WithOwnCarAndOthers()
+	public void InARoom_StartsMultiplayer_WithOwnCarAndOthers()
 	{
 		PlayerPrefs.SetString("BikeUnlocked", "true");
 		PlayerPrefs.SetString("BikeColour", "Red");

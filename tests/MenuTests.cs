@@ -4,11 +4,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J01–J06: start, settings, statistics, FAQ, links and notifications, with the menu rules they rest on.
+// Start, settings, statistics, FAQ, links and notifications, with the menu rules they rest on.
 public class MenuTests : GameTest
 {
 	[Fact]
-	public void J01_Start_PreloaderThenMainMenuWithDefaults()
+	public void Start_PreloaderThenMainMenuWithDefaults()
 	{
 		host.Start();
 		host.Wait(1.05f);
@@ -30,7 +30,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J02_Settings_TogglesRestoreAndEscape()
+	public void Settings_TogglesRestoreAndEscape()
 	{
 		Run("send Controller Settings");
 		Assert.False(Shown("MainMenu"));
@@ -103,7 +103,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J03_Statistics_FavouriteVehicleAndSavedCounts()
+	public void Statistics_FavouriteVehicleAndSavedCounts()
 	{
 		Run("send Controller ModeSelect", "send Controller Statistics");
 		Run("send Controller StatisticsBack");
@@ -129,7 +129,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J04_FAQAndUpdates_PopupOverFAQClosesFirst()
+	public void FAQAndUpdates_PopupOverFAQClosesFirst()
 	{
 		Run("send Controller ModeSelect", "send Controller FAQPage");
 		Assert.True(Shown("FAQ"));
@@ -165,7 +165,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J05_Links_OpenFreeLinksAndSendEvents()
+	public void Links_OpenFreeLinksAndSendEvents()
 	{
 		TextWriter oldOut = Console.Out;
 		StringWriter output = new StringWriter();
@@ -191,7 +191,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J06_Notification_ShowsOnMainMenu()
+	public void Notification_ShowsOnMainMenu()
 	{
 		Assert.False(Shown("MainMenu/UpdateNotification"));
 		Run("notify Version 1.3 is out: new cars!");

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-// J19–J23, the online rounds. Bob creates the room, so this client is the master and runs the round logic; the other
+// The online rounds. Bob creates the room, so this client is the master and runs the round logic; the other
 // players are the server's entries and answer as their clients would (join with properties, rpc, leave).
 public class RoundTests : GameTest
 {
@@ -89,7 +89,7 @@ public class RoundTests : GameTest
 	}
 
 	[Fact]
-	public void J19_CoinMode_CountdownCoinsScoresAndResults()
+	public void CoinMode_CountdownCoinsScoresAndResults()
 	{
 		Countdown("Coins", 0, false, 0, "Ann playerCar");
 		Assert.Equal("New Mode: Coins", Label("ModeCountdown"));
@@ -177,7 +177,7 @@ public class RoundTests : GameTest
 	}
 
 	[Fact]
-	public void J20_InfectionMode_HostZombieTagsEveryone()
+	public void InfectionMode_HostZombieTagsEveryone()
 	{
 		Countdown("Infection", 0, false, 0, "Ann PhotonBike", "Cid PhotonMini");
 		Assert.Equal("New Mode: Infection", Label("ModeCountdown"));
@@ -250,7 +250,7 @@ public class RoundTests : GameTest
 	}
 
 	[Fact]
-	public void J21_MapSwitch_MovesTheCarOntoTheBlockMap()
+	public void MapSwitch_MovesTheCarOntoTheBlockMap()
 	{
 		Countdown("Coins", 1, false, 0, "Ann playerCar");
 		Assert.True(Shown("SwitchingStage"));
@@ -267,7 +267,7 @@ public class RoundTests : GameTest
 	}
 
 	[Fact]
-	public void J22_BonusDrop_PlaneCrateAndReward()
+	public void BonusDrop_PlaneCrateAndReward()
 	{
 		Round("Infection", 1, true, 1, "Ann PhotonBike");
 		DropChance(80);
@@ -325,7 +325,7 @@ public class RoundTests : GameTest
 	}
 
 	[Fact]
-	public void J23_PlayerLeaves_FreeRoamWithoutCoinsOrDrop()
+	public void PlayerLeaves_FreeRoamWithoutCoinsOrDrop()
 	{
 		Round("Coins", 0, true, 0, "Ann playerCar");
 		Run("wait 36");

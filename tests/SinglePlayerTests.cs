@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J07–J14: map and vehicle select, play, drive, game over, retry, tank fire and course objects, with their rules.
+// Map and vehicle select, play, drive, game over, retry, tank fire and course objects, with their rules.
 public class SinglePlayerTests : GameTest
 {
 	static readonly string[] Names = { "RWD Car", "Bike", "MonoBike", "Limo", "Mini", "Monster Truck", "Tank", "3 Wheeler", "Racer", "Muscle Car", "Sports Car" };
@@ -85,7 +85,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J07_MapSelect_ClassicAndBlockArena()
+	public void MapSelect_ClassicAndBlockArena()
 	{
 		Run("send Controller ModeSelect", "send Controller MapSelect");
 		Assert.False(Shown("ModeSelect"));
@@ -105,7 +105,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J08_VehicleSelect_WalksWrapsColoursAndBack()
+	public void VehicleSelect_WalksWrapsColoursAndBack()
 	{
 		Run("send Controller ModeSelect", "send Controller MapSelect", "send Controller VehicleSelect");
 		Assert.Equal("Highscore Enabled", Label("VehicleSelect/ModeHelp/Label"));
@@ -132,7 +132,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J09_Play_TankInFreeRoamSpawnsAtTheSpawn()
+	public void Play_TankInFreeRoamSpawnsAtTheSpawn()
 	{
 		Play(6, blockArena: true);
 		Assert.True(Shown("InGame") && !Shown("VehicleSelect"));
@@ -148,7 +148,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J10_Drive_SpeedGearFuelBoostSteerAndHud()
+	public void Drive_SpeedGearFuelBoostSteerAndHud()
 	{
 		Play();
 		Assert.True(Map("StandardPickups").gameObject.activeSelf);
@@ -269,7 +269,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J11_GameOver_OutOfFuel_FirstShowsPremiumPopup()
+	public void GameOver_OutOfFuel_FirstShowsPremiumPopup()
 	{
 		Play();
 		Assert.Equal("Fuel: 99.6", Hud("Fuel"));	// the engine burns fuel at idle too
@@ -362,7 +362,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J12_RetryAndMenu_RespawnSameVehicle_MenuRestartEscape()
+	public void RetryAndMenu_RespawnSameVehicle_MenuRestartEscape()
 	{
 		Play(1);
 		Run("axis Gas 1", "wait 1", "send Controller Respawn");
@@ -399,7 +399,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J13_TankFire_BulletFliesPushesExplodesAndVanishes()
+	public void TankFire_BulletFliesPushesExplodesAndVanishes()
 	{
 		Play(6);
 		Transform turret = Car.transform.Find("Turret");
@@ -439,7 +439,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void J14_CourseObjects()
+	public void CourseObjects()
 	{
 		Play();
 		Run("axis Gas 1", "wait 1", "touch ClassicMap/RocketJump", "untouch ClassicMap/RocketJump", "axis Gas 0", "wait 0.1");
