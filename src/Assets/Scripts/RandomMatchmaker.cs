@@ -138,9 +138,9 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 		roomOptions = new RoomOptions() {maxPlayers = maxPlayers};
 		lobbyRefreshTimer = 0.0f;
 
-		camButton = GameObject.FindGameObjectWithTag("NGUI").transform.Find("MenuButtonMultiplayer").gameObject;
+		camButton = GameObject.FindGameObjectWithTag("NGUI").transform.Find("CameraButtonMultiplayer").gameObject;
 		camButtonOriginalY = camButton.transform.localPosition.y;
-		menuButton = GameObject.FindGameObjectWithTag("NGUI").transform.Find("CameraButtonMultiplayer").gameObject;
+		menuButton = GameObject.FindGameObjectWithTag("NGUI").transform.Find("MenuButtonMultiplayer").gameObject;
 		menuButtonOriginalY = menuButton.transform.localPosition.y;
 	}
 
