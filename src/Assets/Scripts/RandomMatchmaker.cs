@@ -457,9 +457,9 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 				foreach (RoomInfo game in PhotonNetwork.GetRoomList()) {
 					Debug.Log("Games running: " + game.name);
 					if (game.playerCount != game.maxPlayers) {
-						GameObject joinGameInstance = Instantiate(Resources.Load("JoinGameButton", typeof(GameObject)), new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0, 0, 0, 0)) as GameObject;
+						GameObject joinGameInstance = Instantiate(Resources.Load("JoinGameButton", typeof(GameObject)), Vector3.zero, new Quaternion(0, 0, 0, 0)) as GameObject;
 						joinGameInstance.transform.parent = GameObject.FindGameObjectWithTag("UIGrid").transform;
-						joinGameInstance.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+						joinGameInstance.transform.localScale = Vector3.one;
 						joinGameInstance.transform.position = new Vector3(0.0f, 0.0f, 0.55f);
 						UILabel labelGameName = joinGameInstance.transform.Find("GameName").gameObject.GetComponent<UILabel>();
 						UILabel labelPlayerCount = joinGameInstance.transform.Find("PlayerCount").gameObject.GetComponent<UILabel>();
@@ -750,7 +750,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 	}
 
 	public Vector3 RandomCoinPos() {
-		Vector3 targetPos = new Vector3(0.0f, 0.0f, 0.0f);
+		Vector3 targetPos = Vector3.zero;
 		if (gameMap == MapSelection.FOGArena) {
 			targetPos = new Vector3(UnityEngine.Random.Range(-1120, 700), UnityEngine.Random.Range(20, 175), UnityEngine.Random.Range(-620, 290));
 		} else if (gameMap == MapSelection.BlockFort) {
@@ -1518,7 +1518,7 @@ public class RandomMatchmaker : Photon.MonoBehaviour {
 	}
 
 	public void ReplaceCoin(string replaceType) {
-		Vector3 targetPos = new Vector3(0.0f, 0.0f, 0.0f);
+		Vector3 targetPos = Vector3.zero;
 		if (gameMap == MapSelection.FOGArena) {
 			targetPos = new Vector3(UnityEngine.Random.Range(-1120, 700), UnityEngine.Random.Range(20, 175), UnityEngine.Random.Range(-620, 290));
 		} else if (gameMap == MapSelection.BlockFort) {

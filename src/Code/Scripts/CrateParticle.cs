@@ -11,7 +11,7 @@ public class CrateParticle : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 	
-	transform.eulerAngles = new Vector3(0, 0, 0);
+	transform.eulerAngles = Vector3.zero;
 		
 	}
 }
